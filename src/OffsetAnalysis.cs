@@ -7,7 +7,6 @@ using System.Data;
 using System.Linq;
 using BELMEREL.DATATABLE;
 using BELMEREL.Model;
-using BELMEREL.Model.STPS;
 
 namespace BELMEREL
 {

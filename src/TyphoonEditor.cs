@@ -30,15 +30,19 @@ namespace BELMEREL
                 return "本机没有发布权限";
             return "ok";
         }
+        /// <summary>
+        /// 允许发布的客户端IP列于appSettings的typhoonEditorIP，以逗号分隔
+        /// </summary>
         static public bool CheckIP()
         {
             string ip = Utility.GetWebClientIp();
-            return false;
+            string allowed = System.Configuration.ConfigurationManager.AppSettings["typhoonEditorIP"] ?? "";
+            return allowed.Split(',').Select(a => a.Trim()).Contains(ip);
         }
 
         bool CheckIdentify(string user, string pwd)
         {
-            return false;
+            return T_TYPHOONADMIN.Tunnel.getModel("USERNAME=:USERNAME AND PASSWORD=:PASSWORD", new OracleParameter(":USERNAME", user), new OracleParameter(":PASSWORD", pwd)) != null;
         }
 
         /// <summary>
@@ -96,7 +100,7 @@ namespace BELMEREL
                 new OracleParameter(":LONGITUDE",lnglat[0]),
                 new OracleParameter(":LATITUDE",lnglat[1]),
                 new OracleParameter(":WIND",wind),
-                new OracleParameter(":WINDSCALE",Utility.WindScale(wind)),
+                new OracleParameter(":WINDSCALE",TyphoonGeometry.WindClass(wind)),
                 new OracleParameter(":AIRPRESSURE",airpressure),
                 new OracleParameter(":MOVESPEED",movespeed),
                 new OracleParameter(":MEMO",passport[0]),
@@ -204,7 +208,7 @@ namespace BELMEREL
                 new OracleParameter(":LONGITUDE",lnglat[0]),
                 new OracleParameter(":LATITUDE",lnglat[1]),
                 new OracleParameter(":WIND",wind),
-                new OracleParameter(":WINDSCALE",Utility.WindScale(wind)),
+                new OracleParameter(":WINDSCALE",TyphoonGeometry.WindClass(wind)),
                 new OracleParameter(":AIRPRESSURE",airpressure),
                 new OracleParameter(":MOVESPEED",movespeed),
                 new OracleParameter(":TCLEVEL",TyphoonGeometry.GetTCLEVEL(wind)),

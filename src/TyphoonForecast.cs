@@ -9,7 +9,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using BELMEREL.DATATABLE;
 using BELMEREL.Model;
-using BELMEREL.Model.STPS;
 
 namespace BELMEREL
 {
@@ -353,6 +352,7 @@ namespace BELMEREL
                         }
                         // Runs after the inserts, inside the same connection scope.
                         System.IO.File.Delete(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "\\Data\\szqx.txt");
+                        trans.Commit();
                     }
                 }
             }
@@ -388,7 +388,7 @@ namespace BELMEREL
                     {
                         if ((DateTime)reader[4] != latestDate)
                             continue;
-                        int hour = (int)(decimal)reader[0];
+                        int hour = (Int16)reader[0];
                         double[] lonLat = new double[] { (double)(decimal)reader[1], (double)(decimal)reader[2] };
 
                         //判断MEMO字段是否有 "RadiusOfProbabilityCircle": 200

@@ -6,6 +6,7 @@ using System.Text;
 using System.Web;
 using System.Data;
 using Oracle.ManagedDataAccess.Client;
+using DAL;
 namespace BELMEREL.AWS
 {
     public class WindQuery
@@ -31,7 +32,7 @@ namespace BELMEREL.AWS
             {
                 var obtid = dr[0].ToString();
                 DATATABLE.T_GDOBTCODE obtItem;
-                if(AWSCode.OBTDalsarexList.TryGetValue(obtid,out obtItem))
+                if(AWSCode.OBTZhuhaiList.TryGetValue(obtid,out obtItem))
                     list.Add(new AWSLevelForWarning() { OBTID = obtid,
                         WD10DF=(float)(decimal)dr[1],
                         WD3SMAXDF = (int)(decimal)dr[2]
@@ -73,7 +74,7 @@ namespace BELMEREL.AWS
                 var direct = Convert.ToInt32(dr[2]);
                 var speed =(float)(decimal)dr[1];
                 DATATABLE.T_GDOBTCODE obtItem;
-                if((isLocalTable==Region.local? AWSCode.OBTDalsarexList.TryGetValue(obtid,out obtItem):AWSCode.OBTGuangdong.TryGetValue(obtid,out obtItem)))
+                if((isLocalTable==Region.local? AWSCode.OBTZhuhaiList.TryGetValue(obtid,out obtItem):AWSCode.OBTGuangdong.TryGetValue(obtid,out obtItem)))
                 {
                     winglist.Add(new AWSWindSpeed() { id = obtid, name = obtItem.OBTNAME, speed = speed, direct = direct, pos = new double[]{ obtItem.LONGITUDE_GCJ, obtItem.LATITUDE_GCJ } });
 
@@ -118,7 +119,7 @@ namespace BELMEREL.AWS
                 var obtid = dr[0].ToString();
                 var rain =Convert.ToSingle( dr[1]);
                 DATATABLE.T_GDOBTCODE obtItem;
-                if ((isLocalTable == Region.local ? AWSCode.OBTDalsarexList.TryGetValue(obtid, out obtItem) : AWSCode.OBTGuangdong.TryGetValue(obtid, out obtItem)))
+                if ((isLocalTable == Region.local ? AWSCode.OBTZhuhaiList.TryGetValue(obtid, out obtItem) : AWSCode.OBTGuangdong.TryGetValue(obtid, out obtItem)))
                     list.Add(new AWSCommonField() { id = obtid, name = obtItem.OBTNAME, field = rain, pos = new double[]{ obtItem.LONGITUDE_GCJ, obtItem.LATITUDE_GCJ } });
             }
             return JsonConvert.SerializeObject(list);
@@ -142,7 +143,7 @@ namespace BELMEREL.AWS
                 var obtid = dr[0].ToString();
                 var T = (float)(decimal)dr[1];
                 DATATABLE.T_GDOBTCODE obtItem;
-                if ((isLocalTable == Region.local ? AWSCode.OBTDalsarexList.TryGetValue(obtid, out obtItem) : AWSCode.OBTGuangdong.TryGetValue(obtid, out obtItem)))
+                if ((isLocalTable == Region.local ? AWSCode.OBTZhuhaiList.TryGetValue(obtid, out obtItem) : AWSCode.OBTGuangdong.TryGetValue(obtid, out obtItem)))
                     list.Add(new AWSCommonField() { id = obtid, name = obtItem.OBTNAME, field = T, pos = new double[]{ obtItem.LONGITUDE_GCJ, obtItem.LATITUDE_GCJ } });
             }
             return JsonConvert.SerializeObject(list);
@@ -165,7 +166,7 @@ namespace BELMEREL.AWS
                 var obtid = dr[0].ToString();
                 var U = Convert.ToSingle(dr[1]);
                 DATATABLE.T_GDOBTCODE obtItem;
-                if ((isLocalTable == Region.local ? AWSCode.OBTDalsarexList.TryGetValue(obtid, out obtItem) : AWSCode.OBTGuangdong.TryGetValue(obtid, out obtItem)))
+                if ((isLocalTable == Region.local ? AWSCode.OBTZhuhaiList.TryGetValue(obtid, out obtItem) : AWSCode.OBTGuangdong.TryGetValue(obtid, out obtItem)))
                     list.Add(new AWSCommonField() { id = obtid, name = obtItem.OBTNAME, field = U, pos = new double[]{ obtItem.LONGITUDE_GCJ, obtItem.LATITUDE_GCJ } });
             }
             return JsonConvert.SerializeObject(list);
@@ -186,7 +187,7 @@ namespace BELMEREL.AWS
                 var obtid = dr[0].ToString();
                 var P = Convert.ToInt32(dr[1]);
                 DATATABLE.T_GDOBTCODE obtItem;
-                if ((isLocalTable == Region.local ? AWSCode.OBTDalsarexList.TryGetValue(obtid, out obtItem) : AWSCode.OBTGuangdong.TryGetValue(obtid, out obtItem)))
+                if ((isLocalTable == Region.local ? AWSCode.OBTZhuhaiList.TryGetValue(obtid, out obtItem) : AWSCode.OBTGuangdong.TryGetValue(obtid, out obtItem)))
                     list.Add(new AWSCommonField() { id = obtid, name = obtItem.OBTNAME, field = P, pos = new double[]{ obtItem.LONGITUDE_GCJ, obtItem.LATITUDE_GCJ } });
             }
             return JsonConvert.SerializeObject(list);
@@ -235,7 +236,7 @@ namespace BELMEREL.AWS
                 //结果
                 DATATABLE.T_GDOBTCODE obtItem;
                 // Stations not in the station list still count in the rose but are not listed.
-                if((isLocal== Region.local? AWSCode.OBTDalsarexList.TryGetValue(obtid,out obtItem):AWSCode.OBTGuangdong.TryGetValue(obtid,out obtItem)))
+                if((isLocal== Region.local? AWSCode.OBTZhuhaiList.TryGetValue(obtid,out obtItem):AWSCode.OBTGuangdong.TryGetValue(obtid,out obtItem)))
                 winglist.Add(new MaxWindStation(){ ddatetime=(DateTime)dr[1], obtId = obtid, obtName=obtItem.OBTNAME, windSpeed = speed, windLevel = speedlev});
                 //风玫瑰
                 if (speedlev < 6) speedlev = 0;
@@ -300,7 +301,7 @@ namespace BELMEREL.AWS
                 levelCount[rainLev]++;
 
                 DATATABLE.T_GDOBTCODE obtItem;
-                if ((isLocal == Region.local ? AWSCode.OBTDalsarexList.TryGetValue(obtid, out obtItem) : AWSCode.OBTGuangdong.TryGetValue(obtid, out obtItem)))
+                if ((isLocal == Region.local ? AWSCode.OBTZhuhaiList.TryGetValue(obtid, out obtItem) : AWSCode.OBTGuangdong.TryGetValue(obtid, out obtItem)))
                     winglist.Add(new MaxRainStation() { ddatetime= (DateTime)dr[1], obtId = obtid, obtName = obtItem.OBTNAME,
                 rain = ff
                 ,rainLevel=rainLev });

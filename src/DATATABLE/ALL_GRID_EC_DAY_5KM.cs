@@ -12,7 +12,7 @@ namespace BELMEREL.DATATABLE
         /// Double columns are read directly, so no conversion from other numeric types happens
         /// here.
         /// </summary>
-        static public DAL.Access<ALL_GRID_EC_DAY_5KM> Tunnel = new DAL.Access<ALL_GRID_EC_DAY_5KM>(ConnString.DalsarexYama);
+        static public DAL.Access<ALL_GRID_EC_DAY_5KM> Tunnel = new DAL.Access<ALL_GRID_EC_DAY_5KM>(ConnString.ZhuhaiYama);
         public DateTime DDATETIME { get; set; }
         /// <summary>
         /// Int64 here, while T_BRIDGE_DETAIL uses Int32 for VENUEID.

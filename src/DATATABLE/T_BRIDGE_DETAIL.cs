@@ -7,7 +7,7 @@ namespace BELMEREL.DATATABLE
         /// <summary>
         /// Uses the same connection as the other bridge and station tables.
         /// </summary>
-        static  public DAL.Access<T_BRIDGE_DETAIL>  Tunnel = new DAL.Access<T_BRIDGE_DETAIL>(ConnString.DalsarexYama);
+        static  public DAL.Access<T_BRIDGE_DETAIL>  Tunnel = new DAL.Access<T_BRIDGE_DETAIL>(ConnString.ZhuhaiYama);
 
         public string OBTID { get;set;}
         public string POSITIONCODE { get; set; }

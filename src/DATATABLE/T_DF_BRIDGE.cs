@@ -8,7 +8,7 @@ namespace BELMEREL.DATATABLE
         /// <summary>
         /// The table name is taken from the class, with no explicit name given.
         /// </summary>
-        static public DAL.Access<T_DF_BRIDGE> Tunnel= new DAL.Access<T_DF_BRIDGE> (ConnString.DalsarexYama);
+        static public DAL.Access<T_DF_BRIDGE> Tunnel= new DAL.Access<T_DF_BRIDGE> (ConnString.ZhuhaiYama);
         
         /// <summary>
         /// OBTID is a string, matching the OBTID of T_BRIDGE_DETAIL and T_GDOBTCODE.

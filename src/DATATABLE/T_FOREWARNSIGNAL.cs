@@ -8,7 +8,7 @@ namespace BELMEREL.DATATABLE
         /// <summary>
         /// One shared static Access instance serves every query on this table.
         /// </summary>
-        static public Access<T_FOREWARNSIGNAL> Tunnel = new Access<T_FOREWARNSIGNAL>(ConnString.DalsarexYama);
+        static public Access<T_FOREWARNSIGNAL> Tunnel = new Access<T_FOREWARNSIGNAL>(ConnString.ZhuhaiYama);
         public DateTime DDATETIME { get; set; }
         /// <summary>
         /// Nullable. Only rows with a value get an OFF record in GetTyphoonWarning.

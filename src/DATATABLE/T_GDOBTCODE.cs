@@ -7,7 +7,7 @@ namespace BELMEREL.DATATABLE
         /// <summary>
         /// Only properties without the Ignore attribute are read from or written to the table.
         /// </summary>
-        static public DAL.Access<T_GDOBTCODE> Tunnel = new DAL.Access<T_GDOBTCODE>(ConnString.DalsarexYama);
+        static public DAL.Access<T_GDOBTCODE> Tunnel = new DAL.Access<T_GDOBTCODE>(ConnString.ZhuhaiYama);
 
         public string OBTID { get; set; }
         public string OBTNAME { get; set; }

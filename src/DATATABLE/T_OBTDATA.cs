@@ -8,7 +8,7 @@ namespace BELMEREL.DATATABLE
         /// <summary>
         /// new hides the base Tunnel, so queries through this type map to this class.
         /// </summary>
-        static new public DAL.Access<T_LOCALOBTMIND> Tunnel = new DAL.Access<T_LOCALOBTMIND>(ConnString.DalsarexYama);
+        static new public DAL.Access<T_LOCALOBTMIND> Tunnel = new DAL.Access<T_LOCALOBTMIND>(ConnString.ZhuhaiYama);
 
     }
     /// <summary>
@@ -19,7 +19,7 @@ namespace BELMEREL.DATATABLE
         /// <summary>
         /// new hides the base Tunnel for this type in the same way.
         /// </summary>
-        static new public DAL.Access<T_LOCALOBTHOURD> Tunnel = new DAL.Access<T_LOCALOBTHOURD>(ConnString.DalsarexYama);
+        static new public DAL.Access<T_LOCALOBTHOURD> Tunnel = new DAL.Access<T_LOCALOBTHOURD>(ConnString.ZhuhaiYama);
     }
 
 }

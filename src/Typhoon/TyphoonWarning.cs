@@ -23,7 +23,7 @@ namespace BELMEREL.Typhoon
         {
             // The track must hold at least one point, or indexing the first and last points
             // throws.
-            var winfotrack = BELMEREL.Typhoon.TyphoonActual.GetTyphoonRouteInfo(source, tcidx);
+            var winfotrack = BELMEREL.TyphoonActual.GetTyphoonRouteInfo(source, tcidx);
             var starttime = winfotrack[0].ISSUEDATE;
             // The window ends 3 hours after the last track point. Example: a last point at 20:00
             // takes signals up to 23:00.
@@ -87,7 +87,7 @@ namespace BELMEREL.Typhoon
                 // The highest level wins. OrderByDescending is stable, so on a tie the earliest
                 // such signal is used.
                 var maxLevel = ls.OrderByDescending(t => t.WARNLEVEL).First();
-                var tyList = BELMEREL.Typhoon.TyphoonQuery.GetTyphoonBasicInfo(source, maxLevel.DDATETIME.Year);
+                var tyList = BELMEREL.TyphoonQuery.GetTyphoonBasicInfo(source, maxLevel.DDATETIME.Year);
                 // A typhoon counts when the peak time is after StartTime and no later than
                 // EndTime.
                 var cnt = tyList.Where(ty => ty.StartTime < maxLevel.DDATETIME && maxLevel.DDATETIME <= ty.EndTime).Count();
@@ -183,7 +183,8 @@ namespace BELMEREL.Typhoon
                 System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
 
                 var wc = new System.Net.WebClient() { Encoding  = encoding};
-                var xml = wc.DownloadString("https://xml.smg.gov.mo/c_" + wname + ".xml");
+                // The feed's base address comes from the smgSignalBaseUrl setting when it is set.
+                var xml = wc.DownloadString((System.Configuration.ConfigurationManager.AppSettings["smgSignalBaseUrl"] ?? "https://xml.smg.gov.mo/") + "c_" + wname + ".xml");
 
                 // A signal counts as active only when IconURL is present and non-empty.
                 var reg = System.Text.RegularExpressions.Regex.Match(xml, "<IconURL>([^<]*)</IconURL>");

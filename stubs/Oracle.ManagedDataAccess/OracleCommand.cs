@@ -1,0 +1,148 @@
+// Stand-in for the Oracle client (ODP.NET) and the Oracle server: not Oracle's code. Only the
+// members BELMEREL calls. The SQL is changed only where MariaDB's Oracle mode cannot run it.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text.RegularExpressions;
+using MySqlConnector;
+
+namespace Oracle.ManagedDataAccess.Client
+{
+    public enum OracleDbType
+    {
+        Clob,
+        Date,
+        Decimal,
+        Int32,
+        TimeStamp,
+        Varchar2
+    }
+
+    public sealed class OracleParameter
+    {
+        public OracleParameter(string parameterName, object value)
+        {
+            ParameterName = parameterName;
+            Value = value;
+            Direction = ParameterDirection.Input;
+        }
+
+        public OracleParameter(string parameterName, OracleDbType type, object value, ParameterDirection direction)
+        {
+            ParameterName = parameterName;
+            OracleDbType = type;
+            Value = value;
+            Direction = direction;
+        }
+
+        public string ParameterName { get; set; }
+        public OracleDbType? OracleDbType { get; set; }
+        public object Value { get; set; }
+        public ParameterDirection Direction { get; set; }
+
+        internal string Name { get { return ParameterName.TrimStart(':'); } }
+
+        internal bool IsDate
+        {
+            get { return OracleDbType == Client.OracleDbType.Date || OracleDbType == Client.OracleDbType.TimeStamp || Value is DateTime; }
+        }
+    }
+
+    public sealed class OracleParameterCollection
+    {
+        internal readonly List<OracleParameter> Items = new List<OracleParameter>();
+
+        public int Count { get { return Items.Count; } }
+
+        public OracleParameter Add(OracleParameter parameter)
+        {
+            Items.Add(parameter);
+            return parameter;
+        }
+
+        public void AddRange(OracleParameter[] parameters)
+        {
+            Items.AddRange(parameters);
+        }
+
+        public void Clear()
+        {
+            Items.Clear();
+        }
+    }
+
+    public sealed class OracleCommand : IDisposable
+    {
+        public OracleCommand()
+        {
+            Parameters = new OracleParameterCollection();
+            CommandType = CommandType.Text;
+        }
+
+        public OracleCommand(string commandText, OracleConnection connection) : this()
+        {
+            CommandText = commandText;
+            Connection = connection;
+        }
+
+        public string CommandText { get; set; }
+        public OracleConnection Connection { get; set; }
+        public OracleTransaction Transaction { get; set; }
+        public CommandType CommandType { get; set; }
+        public OracleParameterCollection Parameters { get; private set; }
+
+        public int ExecuteNonQuery()
+        {
+            return OracleException.Wrap(() => Build().ExecuteNonQuery());
+        }
+
+        public object ExecuteScalar()
+        {
+            using (var reader = ExecuteReader())
+                return reader.Read() ? reader[0] : null;
+        }
+
+        public OracleDataReader ExecuteReader()
+        {
+            return ExecuteReader(CommandBehavior.Default);
+        }
+
+        public OracleDataReader ExecuteReader(CommandBehavior behavior)
+        {
+            return new OracleDataReader(OracleException.Wrap(() => Build().ExecuteReader(behavior)));
+        }
+
+        public void Dispose()
+        {
+        }
+
+        static readonly Regex DateMinus = new Regex(@"'[^']*'|(?<![\w.:@])(:?[\w.]+)\s*-\s*(:?[\w.]+)(?![\w.])");
+        static readonly Regex Bind = new Regex(@"'[^']*'|(?<![\w:]):(\w+)");
+        static readonly Regex DeleteWithoutFrom = new Regex(@"^\s*DELETE\s+(?!FROM\s)", RegexOptions.IgnoreCase);
+
+        MySqlCommand Build()
+        {
+            var dates = new HashSet<string>(Parameters.Items.Where(p => p.IsDate).Select(p => ":" + p.Name), StringComparer.OrdinalIgnoreCase);
+            Func<string, bool> isDate = s => s.Equals("sysdate", StringComparison.OrdinalIgnoreCase) || dates.Contains(s);
+            // Oracle's date - date is a number of days.
+            var sql = DateMinus.Replace(CommandText, m => m.Groups[1].Success && (isDate(m.Groups[1].Value) || isDate(m.Groups[2].Value))
+                ? "TIMESTAMPDIFF(SECOND," + m.Groups[2].Value + "," + m.Groups[1].Value + ")/86400" : m.Value);
+            sql = Bind.Replace(sql, m => m.Groups[1].Success ? "@" + m.Groups[1].Value : m.Value);
+            sql = DeleteWithoutFrom.Replace(sql, "DELETE FROM ");
+
+            var command = new MySqlCommand(sql, Connection.Inner);
+            if (Transaction != null)
+                command.Transaction = Transaction.Inner;
+            else if (Connection.Active != null)
+                command.Transaction = Connection.Active.Inner;
+            foreach (var p in Parameters.Items)
+            {
+                // A name that is added twice is bound once.
+                if (!command.Parameters.Contains("@" + p.Name))
+                    command.Parameters.AddWithValue("@" + p.Name, p.Value ?? DBNull.Value);
+            }
+            return command;
+        }
+    }
+}
