@@ -13,10 +13,7 @@ namespace Oracle.ManagedDataAccess.Client
     {
         Clob,
         Date,
-        Decimal,
-        Int32,
-        TimeStamp,
-        Varchar2
+        TimeStamp
     }
 
     public sealed class OracleParameter
@@ -25,7 +22,6 @@ namespace Oracle.ManagedDataAccess.Client
         {
             ParameterName = parameterName;
             Value = value;
-            Direction = ParameterDirection.Input;
         }
 
         public OracleParameter(string parameterName, OracleDbType type, object value, ParameterDirection direction)
@@ -33,13 +29,11 @@ namespace Oracle.ManagedDataAccess.Client
             ParameterName = parameterName;
             OracleDbType = type;
             Value = value;
-            Direction = direction;
         }
 
         public string ParameterName { get; set; }
         public OracleDbType? OracleDbType { get; set; }
         public object Value { get; set; }
-        public ParameterDirection Direction { get; set; }
 
         internal string Name { get { return ParameterName.TrimStart(':'); } }
 
@@ -52,8 +46,6 @@ namespace Oracle.ManagedDataAccess.Client
     public sealed class OracleParameterCollection
     {
         internal readonly List<OracleParameter> Items = new List<OracleParameter>();
-
-        public int Count { get { return Items.Count; } }
 
         public OracleParameter Add(OracleParameter parameter)
         {
@@ -72,7 +64,7 @@ namespace Oracle.ManagedDataAccess.Client
         }
     }
 
-    public sealed class OracleCommand : IDisposable
+    public sealed class OracleCommand
     {
         public OracleCommand()
         {
@@ -113,10 +105,6 @@ namespace Oracle.ManagedDataAccess.Client
             return new OracleDataReader(OracleException.Wrap(() => Build().ExecuteReader(behavior)));
         }
 
-        public void Dispose()
-        {
-        }
-
         static readonly Regex DateMinus = new Regex(@"'[^']*'|(?<![\w.:@])(:?[\w.]+)\s*-\s*(:?[\w.]+)(?![\w.])");
         static readonly Regex Bind = new Regex(@"'[^']*'|(?<![\w:]):(\w+)");
         static readonly Regex DeleteWithoutFrom = new Regex(@"^\s*DELETE\s+(?!FROM\s)", RegexOptions.IgnoreCase);
@@ -134,8 +122,6 @@ namespace Oracle.ManagedDataAccess.Client
             var command = new MySqlCommand(sql, Connection.Inner);
             if (Transaction != null)
                 command.Transaction = Transaction.Inner;
-            else if (Connection.Active != null)
-                command.Transaction = Connection.Active.Inner;
             foreach (var p in Parameters.Items)
             {
                 // A name that is added twice is bound once.

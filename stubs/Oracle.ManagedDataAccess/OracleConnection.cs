@@ -8,14 +8,11 @@ namespace Oracle.ManagedDataAccess.Client
     public sealed class OracleConnection : IDisposable
     {
         internal readonly MySqlConnection Inner;
-        internal OracleTransaction Active;
 
         public OracleConnection(string connectionString)
         {
             Inner = new MySqlConnection(connectionString);
         }
-
-        public string ConnectionString { get { return Inner.ConnectionString; } }
 
         public void Open()
         {
@@ -24,13 +21,7 @@ namespace Oracle.ManagedDataAccess.Client
 
         public OracleTransaction BeginTransaction()
         {
-            Active = new OracleTransaction(this, OracleException.Wrap(() => Inner.BeginTransaction()));
-            return Active;
-        }
-
-        public void Close()
-        {
-            Inner.Close();
+            return new OracleTransaction(this, OracleException.Wrap(() => Inner.BeginTransaction()));
         }
 
         public void Dispose()
@@ -57,15 +48,9 @@ namespace Oracle.ManagedDataAccess.Client
             OracleException.Wrap(() => { Inner.Commit(); return 0; });
         }
 
-        public void Rollback()
-        {
-            OracleException.Wrap(() => { Inner.Rollback(); return 0; });
-        }
-
         public void Dispose()
         {
             Inner.Dispose();
-            if (connection.Active == this) connection.Active = null;
         }
     }
 

@@ -45,7 +45,7 @@ namespace Oracle.ManagedDataAccess.Client
             return types[i];
         }
 
-        public object GetValue(int i)
+        object GetValue(int i)
         {
             var value = inner.GetValue(i);
             return value is DBNull ? value : Convert.ChangeType(value, types[i]);
