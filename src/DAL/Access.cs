@@ -32,14 +32,11 @@ namespace DAL
             this.sequenceName = sequenceName;
         }
 
-        static PropertyInfo[] Columns
-        {
-            get
-            {
-                return typeof(T).GetProperties(BindingFlags.Public | BindingFlags.Instance)
-                    .Where(p => p.CanWrite && !(p.GetCustomAttribute<DbColumnAttribute>() ?? new DbColumnAttribute()).Ignore).ToArray();
-            }
-        }
+        /// <summary>
+        /// 映射的属性(除去Ignore)
+        /// </summary>
+        static readonly PropertyInfo[] Columns = typeof(T).GetProperties(BindingFlags.Public | BindingFlags.Instance)
+            .Where(p => p.CanWrite && !(p.GetCustomAttribute<DbColumnAttribute>() ?? new DbColumnAttribute()).Ignore).ToArray();
 
         string Select(string where, string fields, string orderby, string tableName, bool distinct)
         {
@@ -69,10 +66,9 @@ namespace DAL
             using (OracleDataReader reader = OracleHelper.ExecuteReader(sql, connString, dbps ?? new OracleParameter[0]))
             {
                 var list = new List<T>();
-                var columns = Columns;
                 var map = new PropertyInfo[reader.FieldCount];
                 for (int i = 0; i < map.Length; i++)
-                    map[i] = columns.FirstOrDefault(p => string.Equals(p.Name, reader.GetName(i), StringComparison.OrdinalIgnoreCase));
+                    map[i] = Columns.FirstOrDefault(p => string.Equals(p.Name, reader.GetName(i), StringComparison.OrdinalIgnoreCase));
                 while (reader.Read())
                 {
                     T model = new T();
