@@ -71,11 +71,11 @@ namespace BELMEREL
                 DataTable dt;
                 if (source == 0)
                 {
-                    dt = T_TYREALROUTE.Tunnel.getDataTable("longitude>0", "tcno,tcidx,longitude,latitude,issuedate");
+                    dt = T_TYREALROUTE.Tunnel.getDataTable("longitude>0 and extract(year from issuedate)=:year", "tcno,tcidx,longitude,latitude,issuedate", new OracleParameter(":year", year));
                 }
                 else
                 {
-                    dt = T_TYREALROUTE_BEST.Tunnel.getDataTable("longitude>0", "tcno,tcidx,longitude,latitude,issuedate");
+                    dt = T_TYREALROUTE_BEST.Tunnel.getDataTable("longitude>0 and extract(year from issuedate)=:year", "tcno,tcidx,longitude,latitude,issuedate", new OracleParameter(":year", year));
                 }
                 foreach (DataRow dr in dt.Rows)
                 {

@@ -88,14 +88,8 @@ namespace BELMEREL
         /// </summary>
         public static Dictionary<int, List<TyphoonBasicInfo>> GetAllTyphoon(int source)
         {
-            string cacheKey = "GetAllTyphoon_" + source;
-            var result = MyCacheManager.Get(cacheKey) as Dictionary<int, List<TyphoonBasicInfo>>;
-            if (result == null)
-            {
-                result = Query(source, "").GroupBy(t => t.StartTime.Year).ToDictionary(g => g.Key, g => g.ToList());
-                MyCacheManager.Add(cacheKey, result, TimeSpan.FromHours(3));
-            }
-            return result;
+            // 不缓存：调用者（TyphoonBrother）会改写所得对象的TAG
+            return Query(source, "").GroupBy(t => t.StartTime.Year).ToDictionary(g => g.Key, g => g.ToList());
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ if ! mariadb-admin --no-defaults -S "$SOCK" -u root ping >/dev/null 2>&1; then
     mariadb-install-db --no-defaults --datadir="$D" --user=root --auth-root-authentication-method=normal >/dev/null
   fi
   nohup mariadbd --no-defaults --datadir="$D" --user=root --port=3307 --bind-address=127.0.0.1 --socket="$SOCK" \
-    --lower-case-table-names=1 --sql-mode=ORACLE --character-set-server=utf8mb4 --collation-server=utf8mb4_general_ci \
+    --lower-case-table-names=1 --sql-mode=ORACLE --character-set-server=utf8mb4 --collation-server=utf8mb4_bin \
     >"$D.log" 2>&1 &
   for i in $(seq 1 60); do
     mariadb-admin --no-defaults -S "$SOCK" -u root ping >/dev/null 2>&1 && break
@@ -27,7 +27,7 @@ if ! mariadb-admin --no-defaults -S "$SOCK" -u root ping >/dev/null 2>&1; then
 fi
 sql -e "delete from mysql.global_priv where user=''; flush privileges;
   drop database if exists belmerel; drop database if exists lws; drop database if exists wwx;
-  create database belmerel; create database lws; create database wwx;
+  create database belmerel collate utf8mb4_bin; create database lws collate utf8mb4_bin; create database wwx collate utf8mb4_bin;
   create user if not exists belmerel@'127.0.0.1' identified by 'belmerel';
   grant all on belmerel.* to belmerel@'127.0.0.1'; grant all on lws.* to belmerel@'127.0.0.1';
   grant all on wwx.* to belmerel@'127.0.0.1'; flush privileges;"

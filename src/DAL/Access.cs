@@ -86,9 +86,9 @@ namespace DAL
             }
         }
 
-        public DataTable getDataTable(string where, string fields)
+        public DataTable getDataTable(string where, string fields, params OracleParameter[] dbps)
         {
-            return OracleHelper.ExecuteDataTable(Select(where, fields, null, null, false), connString);
+            return OracleHelper.ExecuteDataTable(Select(where, fields, null, null, false), connString, dbps);
         }
 
         /// <summary>

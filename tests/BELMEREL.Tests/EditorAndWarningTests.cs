@@ -22,6 +22,7 @@ namespace BELMEREL.Tests
             Db.Track(9701, "1925", new DateTime(2019, 11, 1, 6, 0, 0), 119.5, 20.5);
 
             Assert.Equal("用户名或密码不正确", Edit("new", "wrong", "2019-11-01T12:00:00"));
+            Assert.Equal("用户名或密码不正确", Edit("new", "SECRET", "2019-11-01T12:00:00"));
             Assert.Equal("预发布的实况点时间，必须位于最后实况点时间后15分钟至6小时之间", Edit("new", "secret", "2019-11-01T06:15:00"));
             Assert.Equal("预发布的实况点时间，必须位于最后实况点时间后15分钟至6小时之间", Edit("new", "secret", "2019-11-01T12:01:00"));
             Assert.Equal("预发布的实况点的经纬度与最后实况点经纬度值大于10", Edit("new", "secret", "2019-11-01T12:00:00", lng: 130));

@@ -53,8 +53,10 @@ namespace BELMEREL.Tests
             Obs("T_LOCALOBTMIND", "Z0002", TM, 30, 30, 0, 301, 95, 10102, 60);
             Obs("T_LOCALOBTMIND", "Z0002", TM.AddHours(-1), 999, 30);
             Obs("T_LOCALOBTMIND", "X9999", TM, 400, 90, 300, 350, 50, 10000, 500);
-            Db.Exec("insert into T_DF_BRIDGE(OBTID,DDATETIME,RAIN,T,U,WD10DF,WD10DD,WD3SMAXWF,WD3SMAXWD) values('G3970',:p0,50,300,900,200,180,250,185)", TM);
+            Db.Exec("insert into T_DF_BRIDGE(OBTID,DDATETIME,RAIN,T,U,WD10DF,WD10DD,WD3SMAXWF,WD3SMAXWD,WD10MAXDF,WD10MAXDD) values('G3970',:p0,50,300,900,200,180,250,185,260,190)", TM);
+            Db.Exec("update T_LOCALOBTMIND set WD10MAXDF=210,WD10MAXDD=340 where OBTID='Z0001' and DDATETIME=:p0", TM);
             Obs("T_OTHEROBTMIND", "G1001", TM, 52, 90, 12, 250, 70, 10050, 88, 35);
+            Obs("T_OTHEROBTDAYD", "G1001", TM.Date, 52, 90, 12, 275);
         }
 
         [Fact]
@@ -92,12 +94,15 @@ namespace BELMEREL.Tests
             var wind = JObject.Parse(WindQuery.GetWindSpeed(AWSWindType.WD10DF, TimeInterval.MINUTE, TM, Region.local));
             Assert.Equal(new[] { "G3970:20:180", "Z0001:12.5:350", "Z0002:3:30" }, wind["windList"].Select(w => w["id"] + ":" + w["speed"] + ":" + w["direct"]));
             Assert.Equal(new[] { "N,0,0,0,0,0,0,1,0", "NNE,0,0,1,0", "S,0,0,0,0,0,0,0,0,1,0" }, ((string)wind["roseCsv"]).Split('\n').Skip(1).Where(l => l.Contains(",1")).Select(l => l.Substring(0, l.IndexOf(",1") + 4).Trim()));
+            var gust = JObject.Parse(WindQuery.GetWindSpeed(AWSWindType.WD10MAXDF, TimeInterval.MINUTE, TM, Region.local));
+            Assert.Equal(new[] { "G3970:26:190", "Z0001:21:340" }, gust["windList"].Select(w => w["id"] + ":" + w["speed"] + ":" + w["direct"]));
             var gdWind = JObject.Parse(WindQuery.GetWindSpeed(AWSWindType.WD10DF, TimeInterval.MINUTE, TM, Region.guangdong));
             Assert.Equal("G1001:5.2", string.Join(";", gdWind["windList"].Select(w => w["id"] + ":" + w["speed"])));
 
             Func<string, string> fields = json => string.Join(";", JArray.Parse(json).Select(f => f["id"] + ":" + f["field"]));
             Assert.Equal("Z0001:12.5;G3970:5;Z0002:0", fields(WindQuery.GetRainSpeed(AWSRainType.R01H, TimeInterval.MINUTE, TM, Region.local)));
             Assert.Equal("Z0002:30.1;G3970:30;Z0001:28.5", fields(WindQuery.GetTemprature(AWSTemperatureType.T, TimeInterval.MINUTE, TM, Region.local)));
+            Assert.Equal("G1001:27.5", fields(WindQuery.GetTemprature(AWSTemperatureType.T, TimeInterval.DAY, TM, Region.guangdong)));
             Assert.Equal("Z0002:95;G3970:90;Z0001:80", fields(WindQuery.GetHumidity(AWSHumidityType.U, TimeInterval.MINUTE, TM, Region.local)));
             Assert.Equal("Z0002:1010;Z0001:1008", fields(WindQuery.GetAirpressure(AWSAirpressureType.P, TimeInterval.MINUTE, TM, Region.local)));
             var z1 = AWSCode.OBTZhuhaiList["Z0001"];
