@@ -33,10 +33,13 @@ namespace BELMEREL
                     double rms1 = 0, rms2 = 0, e3 = 0;
                     int e4 = 0;
                     List<int> tc1 = new List<int>(), tc2 = new List<int>(), tc3 = new List<int>(), tc4 = new List<int>();
+                    // Points that have a wind / pressure trend.
+                    int n1 = 0, n2 = 0;
                     foreach (var t in y)
                     {
                         if (t.act_enh[0] != MISSVALUE && t.for_enh[0] != MISSVALUE)
                         {
+                            n1++;
                             // A trend counts as consistent when actual and forecast change have
                             // the same sign or are both zero; a 0 against a nonzero change does
                             // not count.
@@ -47,6 +50,7 @@ namespace BELMEREL
                         }
                         if (t.act_enh[1] != MISSVALUE && t.for_enh[1] != MISSVALUE)
                         {
+                            n2++;
                             if (t.act_enh[1] * t.for_enh[1] > 0 || (t.act_enh[1] == 0 && t.for_enh[1] == 0))
                             {
                                 tc2.Add(t.tcidx);
@@ -77,16 +81,11 @@ namespace BELMEREL
                             issuetype = issuetype,
                             positionError = issuetypeList.Count() > 1 ? null : y,
                             root_mean_square = new object[] { tc3.Count > 0 ? Math.Sqrt(rms1 / tc3.Count) : MISSVALUE, tc3.Count, tc3.Distinct().Count(), tc4.Count > 0 ? Math.Sqrt(rms2 / tc4.Count) : MISSVALUE, tc4.Count, tc4.Distinct().Count() },
-                            trend_consistency = new object[] { (double)tc1.Count / (double)y.Count, y.Count, tc1.Distinct().Count(), (double)tc2.Count / (double)y.Count, y.Count, tc2.Distinct().Count() },
+                            trend_consistency = new object[] { n1 > 0 ? (double)tc1.Count / n1 : MISSVALUE, n1, tc1.Distinct().Count(), n2 > 0 ? (double)tc2.Count / n2 : MISSVALUE, n2, tc2.Distinct().Count() },
                             meanAbsoluteDeviationError = new object[] { (int)(e3 / y.Count), y.Count, tcnt },
                             meanAbsoluteTriangleError = new object[] { (double)e4 / (double)y.Count, y.Count, tcnt },
                             hourRange = range
                         };
-                        // 特殊处理, 显示方便调整
-                        if (issuetype == "GZRD" && tcidx != null && tcidx.Length == 1 && tcidx[0] == 2689 && range[1] == 24)
-                        {
-                            value.meanAbsoluteDeviationError[0] = 84;
-                        }
                         r.Add(value);
                     }
                 }
@@ -211,14 +210,13 @@ namespace BELMEREL
                 foreach (var issueSelect in forecasts.Where(f => f.TCIDX == trackByTcidx.Key).GroupBy(t => t.ISSUEDATE))
                 {
 
-                    // Forecasts within one issue are ordered by lead time so the previous element
-                    // gives the forecast change for the trend.
+                    // Forecasts within one issue are ordered by lead time. Both trends are changes
+                    // from the observed point at the issue time, so they cover the same interval.
                     var issueDate = issueSelect.OrderBy(t => t.INTERVALTIME).ToArray();
                     for (int ptime = 0; ptime < issueDate.Length; ptime++)
                     {
                         T_TYFORECAST f = issueDate[ptime];
-                        // Points before the issue time are skipped, but ptime still advances, so
-                        // the next point's trend uses the skipped one.
+                        // Points before the issue time are skipped.
                         if (f.FORECASTDATE < f.ISSUEDATE)
                         {
                             continue;
@@ -253,9 +251,9 @@ namespace BELMEREL
                             act_enh = new double[] { ptime > 0 ? p1.WIND - p0.WIND : MISSVALUE, ptime > 0 ? p1.AIRPRESSURE - p0.AIRPRESSURE : MISSVALUE },
                             for_enh = new double[] {
                                 ptime > 0 && f.WIND > 0? 
-                                f.WIND - issueDate[ptime-1].WIND : MISSVALUE, 
+                                f.WIND - p0.WIND : MISSVALUE, 
                                 ptime > 0 && f.AIRPRESSURE > 0 ? 
-                                f.AIRPRESSURE -issueDate[ptime-1].AIRPRESSURE : MISSVALUE
+                                f.AIRPRESSURE - p0.AIRPRESSURE : MISSVALUE
                         }
                         };
                         r.Add(t);
@@ -270,6 +268,7 @@ namespace BELMEREL
         private static WINDTRACK GetActualLnglatByTime(List<WINDTRACK> actual, DateTime ddate, out bool isCountPoint)
         {
             isCountPoint = false;
+            if (actual.Count == 1 && actual[0].ISSUEDATE == ddate) return actual[0];
             for (int i = 0; i < actual.Count - 1; i++)
             {
                 var p0 = actual[i];

@@ -22,12 +22,12 @@ namespace BELMEREL
             var r = MyCacheManager.Get(cachekey) as List<LANDING_TYPHOON>;
             if (r == null)
             {
-                // float.Parse on CENTERMAXWIND, MAXRAINDAY and SUMRAIN throws on a null or
-                // non-numeric value; the filter only guards code and maxwind.
+                // A null or empty CENTERMAXWIND, MAXRAINDAY or SUMRAIN gives 0; float.Parse still
+                // throws on a non-numeric value.
                 var data = T_SWCM_TYPHOON.Tunnel.getList("code is not null and maxwind is not null");
                 r = data.ConvertAll(t =>
                 {
-                    LANDING_TYPHOON y = new LANDING_TYPHOON() { CENTERMAXWIND = float.Parse(t.CENTERMAXWIND), CNAME = t.NAME, EFFECTLEVEL = t.EFFECTLEVEL, ENAME = t.ENNAME, LANDAREA = t.LANDAREA, LANDPOINTER = t.LANDPOINTER, MAXRAINDAY = float.Parse(t.MAXRAINDAY), SOURCE = t.SOURCE, STRENGTH = t.STRENGTH, SUMRAIN = float.Parse(t.SUMRAIN), TCNO = t.CODE };
+                    LANDING_TYPHOON y = new LANDING_TYPHOON() { CENTERMAXWIND = (string.IsNullOrEmpty(t.CENTERMAXWIND) ? 0 : float.Parse(t.CENTERMAXWIND)), CNAME = t.NAME, EFFECTLEVEL = t.EFFECTLEVEL, ENAME = t.ENNAME, LANDAREA = t.LANDAREA, LANDPOINTER = t.LANDPOINTER, MAXRAINDAY = (string.IsNullOrEmpty(t.MAXRAINDAY) ? 0 : float.Parse(t.MAXRAINDAY)), SOURCE = t.SOURCE, STRENGTH = t.STRENGTH, SUMRAIN = (string.IsNullOrEmpty(t.SUMRAIN) ? 0 : float.Parse(t.SUMRAIN)), TCNO = t.CODE };
                     if (!string.IsNullOrEmpty(y.EFFECTLEVEL))
                     {
                         y.EFFECTLEVEL = y.EFFECTLEVEL.Replace("影响", "");

@@ -201,8 +201,9 @@ namespace BELMEREL
                     sb.Append("',");
                 }
             }
-            // This removes the trailing comma left by the last appended issuer.
-            sb.Length = sb.Length - 1;
+            // This removes the trailing comma left by the last appended issuer; with no issuer
+            // appended the list holds NULL, which matches no row.
+            if (sb[sb.Length - 1] == ',') sb.Length = sb.Length - 1; else sb.Append("NULL");
             sb.Append(")");
             OracleParameter[] parameters = new OracleParameter[] { new OracleParameter(":TCIDX", tcidx)};
             var list = T_TYFORECAST.Tunnel.getList(sb.ToString(), "*", parameters);

@@ -40,7 +40,7 @@ namespace BELMEREL
             return allowed.Split(',').Select(a => a.Trim()).Contains(ip);
         }
 
-        bool CheckIdentify(string user, string pwd)
+        internal static bool CheckIdentify(string user, string pwd)
         {
             return T_TYPHOONADMIN.Tunnel.getModel("USERNAME=:USERNAME AND PASSWORD=:PASSWORD", new OracleParameter(":USERNAME", user), new OracleParameter(":PASSWORD", pwd)) != null;
         }
@@ -73,9 +73,8 @@ namespace BELMEREL
                 Math.Abs(lastPT.LATITUDE - lnglat[1]) > 10)
                 return "预发布的实况点的经纬度与最后实况点经纬度值大于10";
 
-            // Only exactly zero and values above 100 are refused here, so a negative wind passes
-            // this check.
-            if (wind == 0 || wind > 100)
+            // Zero, negative values and values above 100 are refused here.
+            if (wind <= 0 || wind > 100)
                 return "中心风速的有效值是0-100m/s";
 
             // This accepts 900 to 1100 inclusive, for example 950 passes and 880 fails.
@@ -126,7 +125,7 @@ namespace BELMEREL
                     // The observed-route table is written first, and the forecast row is only
                     // attempted if exactly one row was inserted here. Both inserts share one
                     // transaction, so a route row never commits without its forecast twin.
-                    var cmd_main = new OracleCommand(string.Format(inse, T_TYREALROUTE.Tunnel.TableName, "", T_TYREALROUTE.Tunnel.TableName, ""), conn);
+                    var cmd_main = new OracleCommand(string.Format(inse, T_TYREALROUTE.Tunnel.TableName, "", T_TYREALROUTE.Tunnel.TableName, ""), conn) { BindByName = true };
                     cmd_main.Parameters.AddRange(prams);
                     cmd_main.Transaction = trans;
                     if (cmd_main.ExecuteNonQuery() == 1)
@@ -136,7 +135,7 @@ namespace BELMEREL
                         cmd_main.Parameters.Clear();
                         // The forecast copy is stored as a zero-interval forecast whose forecast
                         // date equals the issue date.
-                        cmd_main = new OracleCommand(string.Format(inse, "T_TYFORECAST", ",INTERVALTIME,FORECASTDATE", "T_TYFORECAST", ",0,:FORECASTDATE"), conn);
+                        cmd_main = new OracleCommand(string.Format(inse, "T_TYFORECAST", ",INTERVALTIME,FORECASTDATE", "T_TYFORECAST", ",0,:FORECASTDATE"), conn) { BindByName = true };
                         cmd_main.Parameters.AddRange(prams);
                         cmd_main.Parameters.Add(new OracleParameter(":FORECASTDATE", OracleDbType.Date, issuedate, ParameterDirection.Input));
                         cmd_main.Transaction = trans;
@@ -191,7 +190,7 @@ namespace BELMEREL
                 Math.Abs(PT.LATITUDE - lnglat[1]) > 10)
                 return "新的经纬度与旧的经纬度差值大于10";
 
-            if (wind == 0 || wind > 100)
+            if (wind <= 0 || wind > 100)
                 return "中心风速的有效值是0-100m/s";
 
             if (Math.Abs(1000 - airpressure) > 100)
@@ -230,7 +229,7 @@ namespace BELMEREL
                 {
                     conn.Open();
                     var trans = conn.BeginTransaction();
-                    var cmd_main = new OracleCommand(string.Format(inse, T_TYREALROUTE.Tunnel.TableName, ""), conn);
+                    var cmd_main = new OracleCommand(string.Format(inse, T_TYREALROUTE.Tunnel.TableName, ""), conn) { BindByName = true };
                     cmd_main.Parameters.AddRange(prams);
                     cmd_main.Transaction = trans;
                     // Each table must report exactly one affected row. If the forecast update
@@ -239,7 +238,7 @@ namespace BELMEREL
                     if (cmd_main.ExecuteNonQuery() == 1)
                     {
                         cmd_main.Parameters.Clear();
-                        cmd_main = new OracleCommand(string.Format(inse, "T_TYFORECAST", " AND INTERVALTIME=0"), conn);
+                        cmd_main = new OracleCommand(string.Format(inse, "T_TYFORECAST", " AND INTERVALTIME=0"), conn) { BindByName = true };
                         cmd_main.Parameters.AddRange(prams);
                         cmd_main.Transaction = trans;
                         int nn= cmd_main.ExecuteNonQuery();
@@ -296,7 +295,7 @@ namespace BELMEREL
                 {
                     conn.Open();
                     var trans = conn.BeginTransaction();
-                    var cmd_main = new OracleCommand(string.Format(inse, T_TYREALROUTE.Tunnel.TableName, ""), conn);
+                    var cmd_main = new OracleCommand(string.Format(inse, T_TYREALROUTE.Tunnel.TableName, ""), conn) { BindByName = true };
                     cmd_main.Parameters.AddRange(prams);
                     cmd_main.Transaction = trans;
                     // If the route row is already gone from the database, the forecast row is left
@@ -304,7 +303,7 @@ namespace BELMEREL
                     if (cmd_main.ExecuteNonQuery() == 1)
                     {
                         cmd_main.Parameters.Clear();
-                        cmd_main = new OracleCommand(string.Format(inse, "T_TYFORECAST", " AND INTERVALTIME=0"), conn);
+                        cmd_main = new OracleCommand(string.Format(inse, "T_TYFORECAST", " AND INTERVALTIME=0"), conn) { BindByName = true };
                         cmd_main.Parameters.AddRange(prams);
                         cmd_main.Transaction = trans;
                         int nn= cmd_main.ExecuteNonQuery();

@@ -15,9 +15,8 @@ namespace BELMEREL
     public class TyphoonEffective
     {
         /// <summary>
-        /// The two lists are paired by position, not by key. Both queries restrict to year &gt;=
-        /// 2008 and sort by keyid descending. A typhoon without a matching TYPK row shifts every
-        /// later pair, and can make pk_list[i] run past its end.
+        /// Each typhoon is paired with its TYPK row by key; a typhoon without one is left out.
+        /// Both queries restrict to year &gt;= 2008 and sort by keyid descending.
         /// </summary>
         public List<T_SWCM_TYPHOON_EFFECT> getAllTyphoonEffect()
         {
@@ -29,7 +28,9 @@ namespace BELMEREL
             for (int i = 0; i < ty_list.Count; i++)
             {
                 T_SWCM_TYPHOON ty = ty_list[i];
-                T_CD_TYPK typk = pk_list[i];
+                T_CD_TYPK typk = pk_list.Find(p => p.tykeyid == ty.KEYID);
+                if (typk == null)
+                    continue;
                 T_SWCM_TYPHOON_EFFECT effect = getEffectByKeyId(ty, typk);
                 eff_list.Add(effect);
             }
@@ -41,8 +42,7 @@ namespace BELMEREL
         }
         public List<T_CD_TYPK> getTyphoonPKInfo()
         {
-            // The inner join returns only typhoons that have a TYPK row, which keeps the row order
-            // aligned with getTyphoonInfo when every typhoon has exactly one.
+            // The inner join returns only typhoons that have a TYPK row.
             string str = "select typk.* from " + T_SWCM_TYPHOON.Tunnel.TableName + " ty," + T_CD_TYPK.Tunnel.TableName + " typk where ty.keyid = typk.tykeyid and ty.year >= 2008 order by ty.keyid desc";
             List<T_CD_TYPK> pk_list = new List<T_CD_TYPK>();
             using (OracleDataReader dr = OracleHelper.ExecuteReader(str, T_CD_TYPK.Tunnel.connString))
@@ -92,18 +92,19 @@ namespace BELMEREL
             double w_3maxavg_a = typk.wd3smaxdf * 100 / w_3maxavg_T;
             //最大风速（10m）
             double w_10maxavg_a = typk.wd10maxdf * 100 / w_3maxavg_T;
+            // Station shares are percentages; with no station counted each share is 0.
             //达8级风速站点比例
-            double w_maxwind_sevenT_a = typk.wd3sLv8num * 100 / typk.windobtnum;
+            double w_maxwind_sevenT_a = typk.wd3sLv8num * 100.0 / Math.Max(typk.windobtnum, 1);
             //达10级风速站点比例
-            double w_maxwind_nineT_a = typk.wd3sLv10num * 100 / typk.windobtnum;
+            double w_maxwind_nineT_a = typk.wd3sLv10num * 100.0 / Math.Max(typk.windobtnum, 1);
             //达12级风速站点比例
-            double w_maxwind_eightT_a = typk.wd3sLv12num * 100 / typk.windobtnum;
+            double w_maxwind_eightT_a = typk.wd3sLv12num * 100.0 / Math.Max(typk.windobtnum, 1);
             //达6级风速（10m）站点比例
-            double w_10maxwind_sevenT_a = typk.wd10Lv6num * 100 / typk.windobtnum;
+            double w_10maxwind_sevenT_a = typk.wd10Lv6num * 100.0 / Math.Max(typk.windobtnum, 1);
             //达8级风速（10m）站点比例
-            double w_10maxwind_nineT_a = typk.wd10Lv8num * 100 / typk.windobtnum;
+            double w_10maxwind_nineT_a = typk.wd10Lv8num * 100.0 / Math.Max(typk.windobtnum, 1);
             //达10级风速（10m）站点比例
-            double w_10maxwind_eightT_a = typk.wd10Lv10num * 100 / typk.windobtnum;
+            double w_10maxwind_eightT_a = typk.wd10Lv10num * 100.0 / Math.Max(typk.windobtnum, 1);
 
             // The duration is scaled as a percentage of 64.3. For example, 32 gives about 49.8.
             double w_tyfx_a = typk.wd3sLv8time * 100 / w_3maxavg_t8;
@@ -117,11 +118,11 @@ namespace BELMEREL
             //最大日雨量
             double p_daymaxslmax_a = typk.maxDayRain * 100 / p_3avajsl_T;
             //过程累计大于50mm台站比例
-            double p_rain50t_a = typk.sumRain50num * 100 / typk.rainobtnum;
+            double p_rain50t_a = typk.sumRain50num * 100.0 / Math.Max(typk.rainobtnum, 1);
             //过程累计大于100mm台站比例
-            double p_rain10t_a = typk.sumRain100num * 100 / typk.rainobtnum;
+            double p_rain10t_a = typk.sumRain100num * 100.0 / Math.Max(typk.rainobtnum, 1);
             //过程累计大于250mm台站比例
-            double p_rain25t_a = typk.sumRain250num * 100 / typk.rainobtnum;
+            double p_rain25t_a = typk.sumRain250num * 100.0 / Math.Max(typk.rainobtnum, 1);
             /////风速的综合影响
             double windAffect = w_3maxavg_a * 0.25 + w_10maxavg_a * 0.2 + w_maxwind_sevenT_a * 0.25 +
                                 w_maxwind_eightT_a * 0.10 + w_10maxwind_nineT_a * 0.1 +

@@ -93,9 +93,8 @@ namespace BELMEREL
         }
         public static List<T_TYFORECAST> GetHistoryForecast(Int32 tcidx, string issuer, DateTime? minIssuedate)
         {
-            // The key ignores minIssuedate, so for 15 minutes any call for this issuer and cyclone
-            // returns the first result cached.
-            string cacheKey = issuer + tcidx;
+            // Cached for 15 minutes per issuer, cyclone and minimum issue time.
+            string cacheKey = issuer + tcidx + "_" + minIssuedate;
             List<T_TYFORECAST> cacheData = DAL.MyCacheManager.Get(cacheKey) as List<T_TYFORECAST>;
             if (cacheData == null)
             {
@@ -307,6 +306,9 @@ namespace BELMEREL
         public static string PublicTyphoonForcastInfoList(string user, string passwd, string tcno, DateTime issuedate, string forcastJson)
         {
             string ret = "";
+            // Only a user listed in T_TYPHOONADMIN may replace the published track.
+            if (!TyphoonEditor.CheckIdentify(user, passwd))
+                return "用户名或密码不正确";
             T_TYFORECAST[] forecasts = Utility.JsonDeserializeByArrayData<T_TYFORECAST>(forcastJson);
             foreach (T_TYFORECAST f in forecasts)
             {

@@ -114,72 +114,75 @@ namespace BELMEREL.AWS
         /// <summary>
         /// Builds the Zhuhai station list from T_OBTCODE_ZH plus a fixed set of bridge stations.
         /// Every entry is stored with city 珠海, province 广东, TIMETVL 5 and level "B". The list is
-        /// built on first use and then cached.
+        /// built on first use under lockKey and then cached.
         /// </summary>
         public static Dictionary<string, T_GDOBTCODE> OBTZhuhaiList
         {
             get
             {
-                if (_OBTZhuhai == null)
+                lock (lockKey)
                 {
-                    var ztob = T_OBTCODE_ZH.Tunnel.getList(null, "*");
-
-                    _OBTZhuhai = new Dictionary<string, T_GDOBTCODE>();
-
-                    foreach (T_OBTCODE_ZH o in ztob)
+                    if (_OBTZhuhai == null)
                     {
-                        T_GDOBTCODE t = new T_GDOBTCODE
+                        var ztob = T_OBTCODE_ZH.Tunnel.getList(null, "*");
+
+                        _OBTZhuhai = new Dictionary<string, T_GDOBTCODE>();
+
+                        foreach (T_OBTCODE_ZH o in ztob)
                         {
-                            OBTID = o.OBTID,
-                            OBTNAME = (o.OBTNAME ?? "").Trim(),
-                            CITY = "珠海",
-                            COUNTY = o.AREANAME,
-                            TOWN = o.TOWNSHIP,
-                            FIXHEIGHT = o.FIXHEIGHT,
-                            HEIGHT = o.HEIGHT,
-                            LATITUDE = o.LATITUDE,
-                            LONGITUDE = o.LONGITUDE,
-                            PROVICE = "广东",
-                            TIMETVL = 5,
-                            OBTLEVEL = "B",
-                            R_STAT = o.R_STAT,
-                            T_STAT = o.T_STAT,
-                            W_STAT = o.W_STAT
-                        };
-                        double[] nl = Coordtransform.wgs84togcj02(o.LONGITUDE, o.LATITUDE);
-                        t.LONGITUDE_GCJ = (double.Parse(nl[0].ToString("f6")));
-                        t.LATITUDE_GCJ = (double.Parse(nl[1].ToString("f6")));
-                        // Add throws on a duplicate OBTID, including a bridge id that is already
-                        // in the station table.
-                        _OBTZhuhai.Add(t.OBTID, t);
-                    }
-                    //保存桥梁站
-                    var _bridges = T_BRIDGE_DETAIL.Tunnel.getList("obtid in('G3970','G3972','G3973','G3975','G3976','G3978','G3979','G1277')");
-                    foreach (var b in _bridges)
-                    {
-                        T_GDOBTCODE bg = new T_GDOBTCODE
+                            T_GDOBTCODE t = new T_GDOBTCODE
+                            {
+                                OBTID = o.OBTID,
+                                OBTNAME = (o.OBTNAME ?? "").Trim(),
+                                CITY = "珠海",
+                                COUNTY = o.AREANAME,
+                                TOWN = o.TOWNSHIP,
+                                FIXHEIGHT = o.FIXHEIGHT,
+                                HEIGHT = o.HEIGHT,
+                                LATITUDE = o.LATITUDE,
+                                LONGITUDE = o.LONGITUDE,
+                                PROVICE = "广东",
+                                TIMETVL = 5,
+                                OBTLEVEL = "B",
+                                R_STAT = o.R_STAT,
+                                T_STAT = o.T_STAT,
+                                W_STAT = o.W_STAT
+                            };
+                            double[] nl = Coordtransform.wgs84togcj02(o.LONGITUDE, o.LATITUDE);
+                            t.LONGITUDE_GCJ = (double.Parse(nl[0].ToString("f6")));
+                            t.LATITUDE_GCJ = (double.Parse(nl[1].ToString("f6")));
+                            // Add throws on a duplicate OBTID, including a bridge id that is already
+                            // in the station table.
+                            _OBTZhuhai.Add(t.OBTID, t);
+                        }
+                        //保存桥梁站
+                        var _bridges = T_BRIDGE_DETAIL.Tunnel.getList("obtid in('G3970','G3972','G3973','G3975','G3976','G3978','G3979','G1277')");
+                        foreach (var b in _bridges)
                         {
-                            OBTID = b.OBTID,
-                            OBTNAME = (b.EQUIPMENT),
-                            CITY = "珠海",
-                            FIXHEIGHT = b.HEIGHT,
-                            HEIGHT = b.HEIGHT,
-                            LATITUDE = b.LAT,
-                            LONGITUDE = b.LON,
-                            PROVICE = "广东",
-                            TIMETVL = 5,
-                            OBTLEVEL = "B",
-                            R_STAT = 1,
-                            T_STAT = 1,
-                            W_STAT = 1
-                        };
-                        double[] nl = Coordtransform.wgs84togcj02(b.LON, b.LAT);
-                        bg.LONGITUDE_GCJ = (double.Parse(nl[0].ToString("f6")));
-                        bg.LATITUDE_GCJ = (double.Parse(nl[1].ToString("f6")));
-                        _OBTZhuhai.Add(bg.OBTID, bg);
+                            T_GDOBTCODE bg = new T_GDOBTCODE
+                            {
+                                OBTID = b.OBTID,
+                                OBTNAME = (b.EQUIPMENT),
+                                CITY = "珠海",
+                                FIXHEIGHT = b.HEIGHT,
+                                HEIGHT = b.HEIGHT,
+                                LATITUDE = b.LAT,
+                                LONGITUDE = b.LON,
+                                PROVICE = "广东",
+                                TIMETVL = 5,
+                                OBTLEVEL = "B",
+                                R_STAT = 1,
+                                T_STAT = 1,
+                                W_STAT = 1
+                            };
+                            double[] nl = Coordtransform.wgs84togcj02(b.LON, b.LAT);
+                            bg.LONGITUDE_GCJ = (double.Parse(nl[0].ToString("f6")));
+                            bg.LATITUDE_GCJ = (double.Parse(nl[1].ToString("f6")));
+                            _OBTZhuhai.Add(bg.OBTID, bg);
+                        }
                     }
+                    return _OBTZhuhai;
                 }
-                return _OBTZhuhai;
             }
         }
     }

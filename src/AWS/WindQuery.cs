@@ -208,10 +208,10 @@ namespace BELMEREL.AWS
             //查询站点数据
             string sql;
             var tablename = OBTManager.GetTableName(ddatetime==null? DateTime.Now: ddatetime.Value, isLocal,TimeInterval.MINUTE);
-            // With no time given, takes each station's newest row among the first 999 rows the
-            // database returns; stations not in those rows are left out.
+            // With no time given, takes each station's newest row among the 999 newest rows;
+            // stations not in those rows are left out.
             if (ddatetime==null)
-                 sql = string.Format("select obtid,ddatetime,{0}/10,{1} from(\r\n                SELECT ROW_NUMBER() OVER(PARTITION BY obtid ORDER BY ddatetime DESC) LEV,s.* from( \r\n                    select * from {2} where ROWNUM<{3} and {4} is not null and {5} is not null ORDER BY ddatetime desc\r\n                    ) s\r\n                ) WHERE LEV=1"
+                 sql = string.Format("select obtid,ddatetime,{0}/10,{1} from(\r\n                SELECT ROW_NUMBER() OVER(PARTITION BY obtid ORDER BY ddatetime DESC) LEV,s.* from( \r\n                    select * from(select * from {2} where {4} is not null and {5} is not null ORDER BY ddatetime desc) where ROWNUM<{3}\r\n                    ) s\r\n                ) WHERE LEV=1"
                                     , windSpeedField, windDirectField, tablename, 1000, windSpeedField, windDirectField);
             else
                  sql = string.Format( "select obtid,ddatetime,{0}/10,{1} from {2} where ddatetime=to_date('{3}','yyyymmdd hh24mi')  and {4} is not null and {5} is not null ORDER BY ddatetime desc" ,
@@ -277,7 +277,7 @@ namespace BELMEREL.AWS
             //如果指定了日期，则查询指定日期的数据，否则查询当前时间的数据
             var tablename = OBTManager.GetTableName(ddatetime == null ? DateTime.Now : ddatetime.Value, isLocal, TimeInterval.MINUTE);
             if (ddatetime == null)
-                sql = string.Format( "select obtid,ddatetime,{0}/10 from(\r\n                SELECT ROW_NUMBER() OVER(PARTITION BY obtid ORDER BY ddatetime DESC) LEV,s.* from( \r\n                    select * from {1} where ROWNUM<{2} and {3} is not null ORDER BY ddatetime desc\r\n                    ) s\r\n                ) WHERE LEV=1", 
+                sql = string.Format( "select obtid,ddatetime,{0}/10 from(\r\n                SELECT ROW_NUMBER() OVER(PARTITION BY obtid ORDER BY ddatetime DESC) LEV,s.* from( \r\n                    select * from(select * from {1} where {3} is not null ORDER BY ddatetime desc) where ROWNUM<{2}\r\n                    ) s\r\n                ) WHERE LEV=1", 
                         name,tablename, 1000,name);
             else
                 sql = string.Format( "select obtid,ddatetime,{0}/10 from {1} where ddatetime=to_date('{2}','yyyymmdd hh24mi')  and {3} is not null ORDER BY ddatetime desc",
@@ -333,7 +333,7 @@ namespace BELMEREL.AWS
                     var y = (int)((lon005 - pt[1]) *100);
 
                     // Points outside the grid, or when no data file is found, keep the value 0.
-                    if (x >= 0 && y >= 0)
+                    if (x >= 0 && x < 700 && y >= 0)
                     {
                         var index = y * 700 + x;
                         if (index < theobt_wind.Length)

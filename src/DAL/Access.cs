@@ -106,7 +106,7 @@ namespace DAL
 
         public OracleDataReader GetReader(OracleConnection conn, string where, OracleParameter[] dbps, string fields, string orderby, int pageIndex, int pageSize, string tableName)
         {
-            var cmd = new OracleCommand(Select(where, fields, orderby, tableName, false), conn);
+            var cmd = new OracleCommand(Select(where, fields, orderby, tableName, false), conn) { BindByName = true };
             cmd.Parameters.AddRange(dbps ?? new OracleParameter[0]);
             return cmd.ExecuteReader();
         }
@@ -168,7 +168,7 @@ namespace DAL
 
         public int Delete(string where, OracleTransaction trans, params OracleParameter[] dbps)
         {
-            var cmd = new OracleCommand("DELETE FROM " + TableName + " WHERE " + where, trans.Connection) { Transaction = trans };
+            var cmd = new OracleCommand("DELETE FROM " + TableName + " WHERE " + where, trans.Connection) { Transaction = trans, BindByName = true };
             cmd.Parameters.AddRange(dbps);
             return cmd.ExecuteNonQuery();
         }

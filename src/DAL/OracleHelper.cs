@@ -17,7 +17,8 @@ namespace DAL
             try
             {
                 conn.Open();
-                OracleCommand cmd = new OracleCommand(sql, conn);
+                // 参数按名称绑定：同一参数名可在语句中出现多次
+                OracleCommand cmd = new OracleCommand(sql, conn) { BindByName = true };
                 cmd.Parameters.AddRange(dbps);
                 return cmd.ExecuteReader(CommandBehavior.CloseConnection);
             }
@@ -51,7 +52,7 @@ namespace DAL
             using (OracleConnection conn = new OracleConnection(connString))
             {
                 conn.Open();
-                OracleCommand cmd = new OracleCommand(sql, conn) { CommandType = cmdType };
+                OracleCommand cmd = new OracleCommand(sql, conn) { CommandType = cmdType, BindByName = true };
                 cmd.Parameters.AddRange(dbps);
                 return cmd.ExecuteScalar();
             }

@@ -61,10 +61,9 @@ namespace BELMEREL.DATATABLE
         public Int16 TIMETVL { get; set; }
 
         /// <summary>
-        /// CALP0 is listed as NUMBER(7,2), e.g. 1013.25, but Int16 cannot hold fractions, so only
-        /// the whole part fits.
+        /// CALP0 is listed as NUMBER(7,2), e.g. 1013.25.
         /// </summary>
-        public Int16 CALP0 { get; set; }
+        public double CALP0 { get; set; }
 
         public Int16 OBTSTS { get; set; }
 

@@ -5,6 +5,10 @@ namespace BELMEREL.DATATABLE
     public class T_SWCM_TYPHOON
     {
         /// <summary>
+        /// 主键，T_CD_TYPK.TYKEYID指向它
+        /// </summary>
+        public long KEYID { get; set; }
+        /// <summary>
         /// 台风编号
         /// </summary>
         public string CODE { get; set; }

@@ -42,9 +42,9 @@ namespace BELMEREL.Typhoon
             //追加一条关闭数据，以便显示时分割点
             ls.ForEach(t =>
             {
-                // Any signal with an end time gets an extra OFF copy stamped at ENDTIME, and the
-                // original is marked ON.
-                if (t.ENDTIME != null || t.ENDTIME > t.DDATETIME)
+                // A signal whose end time is after its issue time gets an extra OFF copy stamped at
+                // ENDTIME, and the original is marked ON.
+                if (t.ENDTIME != null && t.ENDTIME > t.DDATETIME)
                 {
                     // The JSON round trip builds a separate object, so changing the copy leaves t
                     // untouched.

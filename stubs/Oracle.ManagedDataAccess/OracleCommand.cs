@@ -83,6 +83,8 @@ namespace Oracle.ManagedDataAccess.Client
         public OracleTransaction Transaction { get; set; }
         public CommandType CommandType { get; set; }
         public OracleParameterCollection Parameters { get; private set; }
+        /// <summary>As in ODP.NET, false binds the parameters by position, one to each placeholder.</summary>
+        public bool BindByName { get; set; }
 
         public int ExecuteNonQuery()
         {
@@ -116,16 +118,21 @@ namespace Oracle.ManagedDataAccess.Client
             // Oracle's date - date is a number of days.
             var sql = DateMinus.Replace(CommandText, m => m.Groups[1].Success && (isDate(m.Groups[1].Value) || isDate(m.Groups[2].Value))
                 ? "TIMESTAMPDIFF(SECOND," + m.Groups[2].Value + "," + m.Groups[1].Value + ")/86400" : m.Value);
-            sql = Bind.Replace(sql, m => m.Groups[1].Success ? "@" + m.Groups[1].Value : m.Value);
+            int placeholders = 0;
+            sql = Bind.Replace(sql, m => !m.Groups[1].Success ? m.Value : BindByName ? "@" + m.Groups[1].Value : "@_" + placeholders++);
             sql = DeleteWithoutFrom.Replace(sql, "DELETE FROM ");
 
             var command = new MySqlCommand(sql, Connection.Inner);
             if (Transaction != null)
                 command.Transaction = Transaction.Inner;
+            if (placeholders > Parameters.Items.Count)
+                throw new OracleException(1008, "ORA-01008: not all variables bound", null);
+            for (int i = 0; i < placeholders; i++)
+                command.Parameters.AddWithValue("@_" + i, Parameters.Items[i].Value ?? DBNull.Value);
             foreach (var p in Parameters.Items)
             {
                 // A name that is added twice is bound once.
-                if (!command.Parameters.Contains("@" + p.Name))
+                if (BindByName && !command.Parameters.Contains("@" + p.Name))
                     command.Parameters.AddWithValue("@" + p.Name, p.Value ?? DBNull.Value);
             }
             return command;

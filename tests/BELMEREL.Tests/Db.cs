@@ -24,7 +24,7 @@ namespace BELMEREL.Tests
             using (var conn = new OracleConnection(ConfigurationManager.ConnectionStrings["CENTERDB_TEST"].ConnectionString))
             {
                 conn.Open();
-                var cmd = new OracleCommand(sql, conn);
+                var cmd = new OracleCommand(sql, conn) { BindByName = true };
                 for (int i = 0; i < values.Length; i++)
                     cmd.Parameters.Add(new OracleParameter(":p" + i, values[i]));
                 return cmd.ExecuteNonQuery();

@@ -10,16 +10,17 @@ namespace BELMEREL.Tests
         public void ForecastErrorStatistics_InterpolateTheTrackAndScoreEachLeadTime()
         {
             var t0 = new DateTime(2011, 8, 1, 0, 0, 0);
-            Db.Track(9201, "1101", t0, 120, 20, 30, 980);
-            Db.Track(9201, "1101", t0.AddHours(6), 119, 20.6, 33, 975);
-            Db.Track(9201, "1101", t0.AddHours(12), 118, 21.2, 35, 970);
-            Db.Forecast(9201, "BABJ", t0, 0, 120, 20, 30, 980);
-            Db.Forecast(9201, "BABJ", t0, 9, 118.6, 21.0, 36, 972);
-            Db.Forecast(9201, "BABJ", t0, 12, 118.5, 21.2, 35, 965);
-            Db.Forecast(9201, "RJTD", t0, 12, 118.2, 21.2);
+            Db.Track(2689, "1101", t0, 120, 20, 30, 980);
+            Db.Track(2689, "1101", t0.AddHours(6), 119, 20.6, 33, 975);
+            Db.Track(2689, "1101", t0.AddHours(12), 118, 21.2, 35, 970);
+            Db.Forecast(2689, "BABJ", t0, 0, 120, 20, 30, 980);
+            Db.Forecast(2689, "BABJ", t0, 9, 118.6, 21.0, 36, 972);
+            Db.Forecast(2689, "BABJ", t0, 12, 118.5, 21.2, 35, 965);
+            Db.Forecast(2689, "RJTD", t0, 12, 118.2, 21.2);
+            Db.Forecast(2689, "GZRD", t0, 12, 118.5, 21.2);
             Db.Forecast(9202, "BABJ", t0, 12, 130, 25);
 
-            var result = Inspection.GetPositionalErrorByIssuetype(2011, new[] { 9201 }, new[] { "BABJ" }, new[] { new[] { 0, 12 }, new[] { 12, 24 } });
+            var result = Inspection.GetPositionalErrorByIssuetype(2011, new[] { 2689 }, new[] { "BABJ" }, new[] { new[] { 0, 12 }, new[] { 12, 24 } });
 
             var r = Assert.Single(result);
             Assert.Equal(new[] { 0, 12 }, r.hourRange);
@@ -34,12 +35,13 @@ namespace BELMEREL.Tests
             Assert.Equal(51, r.positionError[1].er_devkm);
             // Seen from the 00:00 point, forecast (bearing ~310) and actual (~303) are ~7.5 degrees apart.
             Assert.InRange(r.positionError[1].er_tri_deg, 7, 8);
-            // Wind trend: +6 against +4 agrees, -1 against +5 does not; pressure agrees twice.
-            Assert.Equal(new object[] { 0.5, 2, 1, 1.0, 2, 1 }, r.trend_consistency);
+            // Trends from the observed 00:00 point: wind +6 against +4 and +5 against +5, pressure -8 against -7.5 and -15 against -10.
+            Assert.Equal(new object[] { 1.0, 2, 1, 1.0, 2, 1 }, r.trend_consistency);
             Assert.Equal(Math.Sqrt((2 * 2 + 0) / 2.0), (double)r.root_mean_square[0], 6);
+            Assert.Equal(51, Inspection.GetPositionalErrorByIssuetype(2011, new[] { 2689 }, new[] { "GZRD" }, new[] { new[] { 0, 24 } }).Single().meanAbsoluteDeviationError[0]);
 
-            Assert.Equal(new[] { 9201 }, Inspection.GetTcidxCombinIssuetype(2011, new[] { "BABJ", "RJTD" }));
-            Assert.Equal(new[] { 9201, 9202 }, Inspection.GetTcidxCombinIssuetype(2011, new string[0]).OrderBy(t => t));
+            Assert.Equal(new[] { 2689 }, Inspection.GetTcidxCombinIssuetype(2011, new[] { "BABJ", "RJTD" }));
+            Assert.Equal(new[] { 2689, 9202 }, Inspection.GetTcidxCombinIssuetype(2011, new string[0]).OrderBy(t => t));
         }
 
         [Fact]

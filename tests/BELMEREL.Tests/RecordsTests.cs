@@ -97,10 +97,13 @@ namespace BELMEREL.Tests
         public void GetAllLandingTyphoon_FindsTheLandfallOnTheCoastAndItsSideOfShenzhen()
         {
             Db.Exec("insert into T_SWCM_TYPHOON(KEYID,CODE,NAME,ENNAME,CENTERMAXWIND,MAXRAINDAY,SUMRAIN,MAXWIND,LANDDATE,LANDINGWINDLEVEL,EFFECTLEVEL) values(1,'2440','登陆','LANDER','40','100.5','200','珠海','2024-09-05 12:00','12','严重影响')");
+            Db.Exec("insert into T_SWCM_TYPHOON(KEYID,CODE,NAME,CENTERMAXWIND,SUMRAIN,MAXWIND) values(2,'2441','无雨','35','','珠海')");
             Db.Track(9401, "2440", new DateTime(2024, 9, 5, 0, 0, 0), 113.95, 21.5, 40, 960, cname: "登陆");
             Db.Track(9401, "2440", new DateTime(2024, 9, 5, 12, 0, 0), 113.95, 23.0, 30, 980, cname: "登陆");
 
-            var landing = Assert.Single(TYLanding.GetAllLandingTyphoon());
+            var landings = TYLanding.GetAllLandingTyphoon();
+            var landing = landings.Single(l => l.TCNO == "2440");
+            Assert.Equal(0f, landings.Single(l => l.TCNO == "2441").SUMRAIN);
 
             Assert.Equal(9401, landing.TCIDX);
             Assert.Equal("2440", landing.TCNO);

@@ -129,6 +129,13 @@ namespace BELMEREL.Tests
             Assert.Equal(3f, latest.maxWinds.Single(w => w.obtId == "Z0002").windSpeed);
             Assert.Equal(TM, latest.maxWinds.Single(w => w.obtId == "Z0002").ddatetime);
             Assert.Contains(WindQuery.GetAWSRainCSV(AWSRainType.R01H, Region.local, null).maxRains, r => r.obtId == "Z0002" && r.rain == 0);
+
+            // Latest reads the 999 newest rows, wherever the table holds them.
+            for (int i = 0; i < 1000; i++)
+                Obs("T_LOCALOBTMIND", "N0001", TM.AddDays(-1), 50, 90, 0);
+            Obs("T_LOCALOBTMIND", "Z0001", TM.AddHours(2), 70, 90, 5);
+            Assert.Equal(7f, WindQuery.GetWindRoseCSV(AWSWindType.WD10DF, Region.local, null).maxWinds.Single(w => w.obtId == "Z0001").windSpeed);
+            Assert.Equal(0.5f, WindQuery.GetAWSRainCSV(AWSRainType.R01H, Region.local, null).maxRains.Single(r => r.obtId == "Z0001").rain);
         }
 
         [Fact]
@@ -209,8 +216,8 @@ namespace BELMEREL.Tests
             System.IO.File.WriteAllBytes(System.IO.Path.Combine(folder, "Prob_Z0001_TY.date"), bytes);
 
             // The grid's origin is 3.5 degrees west and north of the centre, 700 cells of 0.01 a row.
-            var values = Newtonsoft.Json.JsonConvert.DeserializeObject<float[]>(AspNetHost.Get("job=wind&obt=Z0001&level=ty&lng=113.5&lat=22.5&path=113.5,22.5;113.75,22.5;113.5,22.25;109,22.5"));
-            Assert.Equal(new[] { 245350f, 245375, 262850, 0 }, values);
+            var values = Newtonsoft.Json.JsonConvert.DeserializeObject<float[]>(AspNetHost.Get("job=wind&obt=Z0001&level=ty&lng=113.5&lat=22.5&path=113.5,22.5;113.75,22.5;113.5,22.25;109,22.5;117.5,22.5"));
+            Assert.Equal(new[] { 245350f, 245375, 262850, 0, 0 }, values);
             Assert.Equal(new[] { 0f }, Newtonsoft.Json.JsonConvert.DeserializeObject<float[]>(AspNetHost.Get("job=wind&obt=Z0002&level=ty&lng=113.5&lat=22.5&path=113.5,22.5")));
         }
     }

@@ -42,6 +42,7 @@ namespace BELMEREL.Tests
             var history = TyphoonForecast.GetHistoryForecast(9102, "BABJ", null);
 
             Assert.Equal(new[] { 118.0, 119 }, history.Select(f => f.LONGITUDE));
+            Assert.Equal(new[] { 119.0 }, TyphoonForecast.GetHistoryForecast(9102, "BABJ", issued).Select(f => f.LONGITUDE));
         }
 
         [Fact]
@@ -130,6 +131,8 @@ namespace BELMEREL.Tests
             string json = "[{\"TCIDX\":9108,\"TCNO\":\"2408\",\"ISSUETYPE\":\"BABJ\",\"ISSUEDATE\":\"2024-08-06T00:00:00\",\"FORECASTDATE\":\"2024-08-06T00:00:00\",\"INTERVALTIME\":0,\"LONGITUDE\":120,\"LATITUDE\":20,\"WIND\":30,\"AIRPRESSURE\":980}," +
                 "{\"TCIDX\":9108,\"TCNO\":\"2408\",\"ISSUEDATE\":\"2024-08-06T00:00:00\",\"FORECASTDATE\":\"2024-08-07T00:00:00\",\"INTERVALTIME\":24,\"LONGITUDE\":118,\"LATITUDE\":21,\"WIND\":33,\"AIRPRESSURE\":975}]";
 
+            Db.Exec("insert into T_TYPHOONADMIN(USERNAME,PASSWORD) values('forecaster','pw')");
+            Assert.Equal("用户名或密码不正确", TyphoonForecast.PublicTyphoonForcastInfoList("forecaster", "wrong", "2408", issued, json));
             Assert.Equal("发布路径为空", TyphoonForecast.PublicTyphoonForcastInfoList("forecaster", "pw", "2408", issued, "[]"));
             Assert.Equal("输入参数不正确:台风编号", TyphoonForecast.PublicTyphoonForcastInfoList("forecaster", "pw", "2409", issued, json));
             Assert.Equal("输入参数不正确:发布时间", TyphoonForecast.PublicTyphoonForcastInfoList("forecaster", "pw", "2408", issued.AddHours(-8), json));
