@@ -212,10 +212,10 @@ namespace BELMEREL
 
                     // Forecasts within one issue are ordered by lead time. Both trends are changes
                     // from the observed point at the issue time, so they cover the same interval.
-                    var issueDate = issueSelect.OrderBy(t => t.INTERVALTIME).ToArray();
-                    for (int ptime = 0; ptime < issueDate.Length; ptime++)
+                    var issueForecasts = issueSelect.OrderBy(t => t.INTERVALTIME).ToArray();
+                    for (int i = 0; i < issueForecasts.Length; i++)
                     {
-                        T_TYFORECAST f = issueDate[ptime];
+                        T_TYFORECAST f = issueForecasts[i];
                         // Points before the issue time are skipped.
                         if (f.FORECASTDATE < f.ISSUEDATE)
                         {
@@ -248,11 +248,11 @@ namespace BELMEREL
                                 f.WIND > 0?  new double[] { Math.Abs(p1.WIND - f.WIND),  f.WIND,  p1.WIND } : null, 
                                 f.AIRPRESSURE >0 ? new double[] { Math.Abs(p1.AIRPRESSURE - f.AIRPRESSURE),  f.AIRPRESSURE,  p1.AIRPRESSURE } : null
                             },
-                            act_enh = new double[] { ptime > 0 ? p1.WIND - p0.WIND : MISSVALUE, ptime > 0 ? p1.AIRPRESSURE - p0.AIRPRESSURE : MISSVALUE },
+                            act_enh = new double[] { i > 0 ? p1.WIND - p0.WIND : MISSVALUE, i > 0 ? p1.AIRPRESSURE - p0.AIRPRESSURE : MISSVALUE },
                             for_enh = new double[] {
-                                ptime > 0 && f.WIND > 0? 
+                                i > 0 && f.WIND > 0? 
                                 f.WIND - p0.WIND : MISSVALUE, 
-                                ptime > 0 && f.AIRPRESSURE > 0 ? 
+                                i > 0 && f.AIRPRESSURE > 0 ? 
                                 f.AIRPRESSURE - p0.AIRPRESSURE : MISSVALUE
                         }
                         };

@@ -61,9 +61,9 @@ namespace BELMEREL
                 var guangdongPolygon = new System.Web.Script.Serialization.JavaScriptSerializer().Deserialize<Double[][][][]>(guangdongcoord);
                 var p1 = TyphoonQuery.GetTyphoonByGeometry(0, guangdongPolygon, new int[] { 1 }, null, null, null);
                 //福建沿海情况
-                string guangdonglandcoord = "[[[[120.44385, 27.12500], [119.87256, 26.38927], [119.68579, 25.88626], [119.59790, 25.44065], [119.30127, 25.23213], [118.64209, 24.51450], [117.92798, 24.12405], [117.23584, 23.57139]]]]";
-                var guangdongLandPolygon = new System.Web.Script.Serialization.JavaScriptSerializer().Deserialize<Double[][][][]>(guangdonglandcoord);
-                var p2 = TyphoonQuery.GetTyphoonByGeometry(0, guangdongLandPolygon, new int[] { 1 }, null, null, null);
+                string fujiancoord = "[[[[120.44385, 27.12500], [119.87256, 26.38927], [119.68579, 25.88626], [119.59790, 25.44065], [119.30127, 25.23213], [118.64209, 24.51450], [117.92798, 24.12405], [117.23584, 23.57139]]]]";
+                var fujianPolygon = new System.Web.Script.Serialization.JavaScriptSerializer().Deserialize<Double[][][][]>(fujiancoord);
+                var p2 = TyphoonQuery.GetTyphoonByGeometry(0, fujianPolygon, new int[] { 1 }, null, null, null);
                 //海南逼近情况
                 string hainancoord = "[[[[110.94202, 19.98298], [111.04639, 19.66259], [110.68384, 19.34155], [110.52454, 18.95236], [110.55200, 18.76522], [110.42566, 18.64555], [110.26636, 18.66116], [110.07959, 18.45286], [110.06860, 18.37468], [109.78296, 18.40074], [109.73901, 18.21822], [109.45886, 18.18691], [108.66785, 18.50496], [108.63489, 19.28971], [109.20618, 19.70397], [109.16223, 19.80736], [109.30505, 19.91586], [109.48083, 19.88487], [109.64563, 20.02428], [109.91479, 19.98815], [110.16199, 20.06040], [110.65637, 20.14294], [110.92004, 20.00879]]]]";
                 var hainanPolygon = new System.Web.Script.Serialization.JavaScriptSerializer().Deserialize<Double[][][][]>(hainancoord);

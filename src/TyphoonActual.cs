@@ -144,15 +144,15 @@ namespace BELMEREL
         /// <returns></returns>
         public static List<WINDTRACK> GetTyphoonRouteInfo(int source, int tcidx)
         {
-            string cacheKey = "TCIDX=" + tcidx;
+            string condition = "TCIDX=" + tcidx;
             // Values above 10000000 are matched against TCNO as a quoted string literal instead of
             // against TCIDX.
             if (tcidx > 10000000)   // 针对2003-2014年的历史台风，TCIDX固定位数为9位
-                cacheKey = "TCNO='" + tcidx + "'";
+                condition = "TCNO='" + tcidx + "'";
             // Rows are ordered by ISSUEDATE, so the list runs in time order.
             string sql = "SELECT  LONGITUDE,LATITUDE,ISSUEDATE,WIND,AIRPRESSURE,MOVESPEED,MOVEDIR FROM " +
                         (source == 0 ? T_TYREALROUTE.Tunnel.TableName : T_TYREALROUTE_BEST.Tunnel.TableName) +
-                        " WHERE LONGITUDE>0 AND " + cacheKey + " ORDER BY ISSUEDATE";
+                        " WHERE LONGITUDE>0 AND " + condition + " ORDER BY ISSUEDATE";
             var dt = DAL.OracleHelper.ExecuteDataTable(sql, T_TYREALROUTE.Tunnel.connString);
             var result = new List<WINDTRACK>();
             foreach(DataRow dr in dt.Rows)

@@ -157,12 +157,12 @@ namespace BELMEREL
                 // 台风结束不超过12小时，则获取BABJ预测路径，包含在兄弟台风计算范围内
                 if ((DateTime.Now - basic.EndTime).TotalHours < 12)
                 {
-                    var config = TyphoonForecast.GetTyphoonForecast(tcidx, basic.EndTime,new[]{ "BABJ"});
-                    if (config != null && config.ContainsKey("BABJ"))
+                    var forecasts = TyphoonForecast.GetTyphoonForecast(tcidx, basic.EndTime,new[]{ "BABJ"});
+                    if (forecasts != null && forecasts.ContainsKey("BABJ"))
                     {
                         // INTERVALTIME>0 selects forecast points only, so the observed points
                         // already in v1 are not duplicated.
-                        var babjv1 = config["BABJ"].Where(t => t.INTERVALTIME > 0).Select(t => new[] { t.LONGITUDE, t.LATITUDE }).ToArray();
+                        var babjv1 = forecasts["BABJ"].Where(t => t.INTERVALTIME > 0).Select(t => new[] { t.LONGITUDE, t.LATITUDE }).ToArray();
                         var newv1 = new List<double[]>();
                         newv1.AddRange(v1);
                         newv1.AddRange(babjv1);

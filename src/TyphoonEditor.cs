@@ -51,9 +51,9 @@ namespace BELMEREL
         public string NewActualPoint(string[] passport,int tcidx, DateTime issuedate, double[] lnglat, double wind, 
             double airpressure, double movespeed, int[] sevenRadii, int[] tenRadii, int[] twelveRadii)
         {
-            string user = checkUser(passport);
-            if (user != "ok")
-                return user;
+            string checkResult = checkUser(passport);
+            if (checkResult != "ok")
+                return checkResult;
             var routelist = TyphoonActual.GetTyphoonRouteInfo(0, tcidx);
             var lastPT = routelist.LastOrDefault();
             var bi = TyphoonQuery.GetTyphoonBasicInfo(0, issuedate.Year).Find(t=>t.TCIDX == tcidx);
@@ -85,7 +85,7 @@ namespace BELMEREL
             // let the forecast insert append extra columns and values. ISSUETYPE is fixed to
             // 'BABJ', and the edit and delete statements filter on that same value. The gust and
             // six/seven/eight/ten-radius columns are written as 0.
-            string inse = @"insert into {0}(KEYID,TCIDX,TCNO,CNAME,ENAME,ISSUEDATE,LONGITUDE,LATITUDE,WIND,WINDSCALE,TCLEVEL,AIRPRESSURE,MOVESPEED,ISSUETYPE,MEMO,SEVENRADII_NE,SEVENRADII_SE,SEVENRADII_SW,SEVENRADII_NW,TENRADII_NE,TENRADII_SE,TENRADII_SW,TENRADII_NW,TWELVERADII_NE,TWELVERADII_SE,TWELVERADII_SW,TWELVERADII_NW,GUST,SIXRADII,SEVENRADII,EIGHTRADII,TENRADII{1})values(SEQ_{2}.NextVal,:TCIDX,:TCNO,:CNAME,:ENAME,:ISSUEDATE,:LONGITUDE,:LATITUDE,:WIND,:WINDSCALE,:TCLEVEL,:AIRPRESSURE,:MOVESPEED,'BABJ',:MEMO,:SEVENRADII_NE,:SEVENRADII_SE,:SEVENRADII_SW,:SEVENRADII_NW,:TENRADII_NE,:TENRADII_SE,:TENRADII_SW,:TENRADII_NW,:TWELVERADII_NE,:TWELVERADII_SE,:TWELVERADII_SW,:TWELVERADII_NW,0,0,0,0,0{3})";
+            string sql = @"insert into {0}(KEYID,TCIDX,TCNO,CNAME,ENAME,ISSUEDATE,LONGITUDE,LATITUDE,WIND,WINDSCALE,TCLEVEL,AIRPRESSURE,MOVESPEED,ISSUETYPE,MEMO,SEVENRADII_NE,SEVENRADII_SE,SEVENRADII_SW,SEVENRADII_NW,TENRADII_NE,TENRADII_SE,TENRADII_SW,TENRADII_NW,TWELVERADII_NE,TWELVERADII_SE,TWELVERADII_SW,TWELVERADII_NW,GUST,SIXRADII,SEVENRADII,EIGHTRADII,TENRADII{1})values(SEQ_{2}.NextVal,:TCIDX,:TCNO,:CNAME,:ENAME,:ISSUEDATE,:LONGITUDE,:LATITUDE,:WIND,:WINDSCALE,:TCLEVEL,:AIRPRESSURE,:MOVESPEED,'BABJ',:MEMO,:SEVENRADII_NE,:SEVENRADII_SE,:SEVENRADII_SW,:SEVENRADII_NW,:TENRADII_NE,:TENRADII_SE,:TENRADII_SW,:TENRADII_NW,:TWELVERADII_NE,:TWELVERADII_SE,:TWELVERADII_SW,:TWELVERADII_NW,0,0,0,0,0{3})";
 
             // sevenRadii, tenRadii and twelveRadii must each hold four values in the order NE, SE,
             // SW, NW. The same parameter array is bound to both inserts, so names must match in
@@ -125,7 +125,7 @@ namespace BELMEREL
                     // The observed-route table is written first, and the forecast row is only
                     // attempted if exactly one row was inserted here. Both inserts share one
                     // transaction, so a route row never commits without its forecast twin.
-                    var cmd_main = new OracleCommand(string.Format(inse, T_TYREALROUTE.Tunnel.TableName, "", T_TYREALROUTE.Tunnel.TableName, ""), conn) { BindByName = true };
+                    var cmd_main = new OracleCommand(string.Format(sql, T_TYREALROUTE.Tunnel.TableName, "", T_TYREALROUTE.Tunnel.TableName, ""), conn) { BindByName = true };
                     cmd_main.Parameters.AddRange(prams);
                     cmd_main.Transaction = trans;
                     if (cmd_main.ExecuteNonQuery() == 1)
@@ -135,7 +135,7 @@ namespace BELMEREL
                         cmd_main.Parameters.Clear();
                         // The forecast copy is stored as a zero-interval forecast whose forecast
                         // date equals the issue date.
-                        cmd_main = new OracleCommand(string.Format(inse, "T_TYFORECAST", ",INTERVALTIME,FORECASTDATE", "T_TYFORECAST", ",0,:FORECASTDATE"), conn) { BindByName = true };
+                        cmd_main = new OracleCommand(string.Format(sql, "T_TYFORECAST", ",INTERVALTIME,FORECASTDATE", "T_TYFORECAST", ",0,:FORECASTDATE"), conn) { BindByName = true };
                         cmd_main.Parameters.AddRange(prams);
                         cmd_main.Parameters.Add(new OracleParameter(":FORECASTDATE", OracleDbType.Date, issuedate, ParameterDirection.Input));
                         cmd_main.Transaction = trans;
@@ -169,9 +169,9 @@ namespace BELMEREL
         {
             // Unlike insert, edit has no time-window check. The point is located by its exact
             // issue time, so issuedate must match an existing point to the tick.
-            string user = checkUser(passport);
-            if (user != "ok")
-                return user;
+            string checkResult = checkUser(passport);
+            if (checkResult != "ok")
+                return checkResult;
             // The typhoon is looked up in the basic-info list for the year of issuedate. A point
             // dated into a different year from the typhoon's list is reported as not found.
             var bi = TyphoonQuery.GetTyphoonBasicInfo(0, issuedate.Year).Find(t=>t.TCIDX ==tcidx);
@@ -199,7 +199,7 @@ namespace BELMEREL
 
             // Name, number and issue time are not updated. TCIDX plus ISSUEDATE plus the 'BABJ'
             // type identify the row. {1} narrows the forecast table to the zero-interval row.
-            string inse = @"UPDATE {0} SET LONGITUDE=:LONGITUDE,LATITUDE=:LATITUDE,WIND=:WIND,WINDSCALE=:WINDSCALE,TCLEVEL=:TCLEVEL,AIRPRESSURE=:AIRPRESSURE,MOVESPEED=:MOVESPEED,SEVENRADII_NE=:SEVENRADII_NE,SEVENRADII_SE=:SEVENRADII_SE,SEVENRADII_SW=:SEVENRADII_SW,SEVENRADII_NW=:SEVENRADII_NW,TENRADII_NE=:TENRADII_NE,TENRADII_SE=:TENRADII_SE,TENRADII_SW=:TENRADII_SW,TENRADII_NW=:TENRADII_NW,TWELVERADII_NE=:TWELVERADII_NE,TWELVERADII_SE=:TWELVERADII_SE,TWELVERADII_SW=:TWELVERADII_SW,TWELVERADII_NW=:TWELVERADII_NW WHERE TCIDX=:TCIDX AND ISSUEDATE=:ISSUEDATE AND ISSUETYPE='BABJ' {1}";
+            string sql = @"UPDATE {0} SET LONGITUDE=:LONGITUDE,LATITUDE=:LATITUDE,WIND=:WIND,WINDSCALE=:WINDSCALE,TCLEVEL=:TCLEVEL,AIRPRESSURE=:AIRPRESSURE,MOVESPEED=:MOVESPEED,SEVENRADII_NE=:SEVENRADII_NE,SEVENRADII_SE=:SEVENRADII_SE,SEVENRADII_SW=:SEVENRADII_SW,SEVENRADII_NW=:SEVENRADII_NW,TENRADII_NE=:TENRADII_NE,TENRADII_SE=:TENRADII_SE,TENRADII_SW=:TENRADII_SW,TENRADII_NW=:TENRADII_NW,TWELVERADII_NE=:TWELVERADII_NE,TWELVERADII_SE=:TWELVERADII_SE,TWELVERADII_SW=:TWELVERADII_SW,TWELVERADII_NW=:TWELVERADII_NW WHERE TCIDX=:TCIDX AND ISSUEDATE=:ISSUEDATE AND ISSUETYPE='BABJ' {1}";
 
             var prams = new OracleParameter[]{
                 new OracleParameter(":TCIDX",tcidx),
@@ -229,7 +229,7 @@ namespace BELMEREL
                 {
                     conn.Open();
                     var trans = conn.BeginTransaction();
-                    var cmd_main = new OracleCommand(string.Format(inse, T_TYREALROUTE.Tunnel.TableName, ""), conn) { BindByName = true };
+                    var cmd_main = new OracleCommand(string.Format(sql, T_TYREALROUTE.Tunnel.TableName, ""), conn) { BindByName = true };
                     cmd_main.Parameters.AddRange(prams);
                     cmd_main.Transaction = trans;
                     // Each table must report exactly one affected row. If the forecast update
@@ -238,7 +238,7 @@ namespace BELMEREL
                     if (cmd_main.ExecuteNonQuery() == 1)
                     {
                         cmd_main.Parameters.Clear();
-                        cmd_main = new OracleCommand(string.Format(inse, "T_TYFORECAST", " AND INTERVALTIME=0"), conn) { BindByName = true };
+                        cmd_main = new OracleCommand(string.Format(sql, "T_TYFORECAST", " AND INTERVALTIME=0"), conn) { BindByName = true };
                         cmd_main.Parameters.AddRange(prams);
                         cmd_main.Transaction = trans;
                         int nn= cmd_main.ExecuteNonQuery();
@@ -267,9 +267,9 @@ namespace BELMEREL
         /// </summary>
         public string DelActualPoint(string[] passport, int tcidx, DateTime issuedate)
         {
-            string user = checkUser(passport);
-            if (user != "ok")
-                return user;
+            string checkResult = checkUser(passport);
+            if (checkResult != "ok")
+                return checkResult;
             var bi = TyphoonQuery.GetTyphoonBasicInfo(0, issuedate.Year).Find(t=>t.TCIDX ==tcidx);
             if ( bi == null)
                 return "找不到指定台风";
@@ -282,7 +282,7 @@ namespace BELMEREL
 
             // This uses the same row identity as the edit. The zero-interval filter keeps the
             // other forecast intervals for that time in place.
-            string inse = @"DELETE {0} WHERE TCIDX=:TCIDX AND ISSUEDATE=:ISSUEDATE AND ISSUETYPE='BABJ' {1}";
+            string sql = @"DELETE {0} WHERE TCIDX=:TCIDX AND ISSUEDATE=:ISSUEDATE AND ISSUETYPE='BABJ' {1}";
 
             var prams = new OracleParameter[] { 
                     new OracleParameter(":TCIDX",tcidx),
@@ -295,7 +295,7 @@ namespace BELMEREL
                 {
                     conn.Open();
                     var trans = conn.BeginTransaction();
-                    var cmd_main = new OracleCommand(string.Format(inse, T_TYREALROUTE.Tunnel.TableName, ""), conn) { BindByName = true };
+                    var cmd_main = new OracleCommand(string.Format(sql, T_TYREALROUTE.Tunnel.TableName, ""), conn) { BindByName = true };
                     cmd_main.Parameters.AddRange(prams);
                     cmd_main.Transaction = trans;
                     // If the route row is already gone from the database, the forecast row is left
@@ -303,7 +303,7 @@ namespace BELMEREL
                     if (cmd_main.ExecuteNonQuery() == 1)
                     {
                         cmd_main.Parameters.Clear();
-                        cmd_main = new OracleCommand(string.Format(inse, "T_TYFORECAST", " AND INTERVALTIME=0"), conn) { BindByName = true };
+                        cmd_main = new OracleCommand(string.Format(sql, "T_TYFORECAST", " AND INTERVALTIME=0"), conn) { BindByName = true };
                         cmd_main.Parameters.AddRange(prams);
                         cmd_main.Transaction = trans;
                         int nn= cmd_main.ExecuteNonQuery();

@@ -77,9 +77,9 @@ namespace BELMEREL
                         }
                         else
                         {
-                            T_TYFORECAST firstF = fs.Last();
-                            if (Math.Abs(forecast.LONGITUDE - firstF.LONGITUDE) > 20
-                               || Math.Abs(forecast.LATITUDE - firstF.LATITUDE) > 20)
+                            T_TYFORECAST lastF = fs.Last();
+                            if (Math.Abs(forecast.LONGITUDE - lastF.LONGITUDE) > 20
+                               || Math.Abs(forecast.LATITUDE - lastF.LATITUDE) > 20)
                                 continue;
                         }
                         fs.Add(forecast);

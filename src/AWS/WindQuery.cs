@@ -63,7 +63,7 @@ namespace BELMEREL.AWS
                     $"from {DATATABLE.T_DF_BRIDGE.Tunnel.TableName} where ddatetime=:ddatetime and {windSpeedField} is not null and {windDirectField} is not null)");
             }
             sql += " order by WINDF desc";
-            var winglist = new List<AWSWindSpeed>();
+            var windList = new List<AWSWindSpeed>();
             var dt = OracleHelper.ExecuteDataTable(sql, DATATABLE.T_LOCALOBTMIND.Tunnel.connString,
                 new OracleParameter(":ddatetime",OracleDbType.Date,ddatetime,ParameterDirection.Input) );
             // Rose table: 16 compass sectors by wind force 0 to 17.
@@ -76,7 +76,7 @@ namespace BELMEREL.AWS
                 DATATABLE.T_GDOBTCODE obtItem;
                 if((isLocalTable==Region.local? AWSCode.OBTZhuhaiList.TryGetValue(obtid,out obtItem):AWSCode.OBTGuangdong.TryGetValue(obtid,out obtItem)))
                 {
-                    winglist.Add(new AWSWindSpeed() { id = obtid, name = obtItem.OBTNAME, speed = speed, direct = direct, pos = new double[]{ obtItem.LONGITUDE_GCJ, obtItem.LATITUDE_GCJ } });
+                    windList.Add(new AWSWindSpeed() { id = obtid, name = obtItem.OBTNAME, speed = speed, direct = direct, pos = new double[]{ obtItem.LONGITUDE_GCJ, obtItem.LATITUDE_GCJ } });
 
                     // Shifting by half a sector puts north in sector 0; e.g. 350 degrees gives
                     // (361.25/22.5)%16 = 0 (N), 30 degrees gives 1 (NNE).
@@ -99,7 +99,7 @@ namespace BELMEREL.AWS
                 }
                 sb.AppendLine();
             }
-            var jsonResult = new AWSWindSpeedListAndRose() { windList = winglist,roseCsv= sb.ToString() };
+            var jsonResult = new AWSWindSpeedListAndRose() { windList = windList,roseCsv= sb.ToString() };
             return JsonConvert.SerializeObject(jsonResult);
         }
         public static string GetRainSpeed(AWSRainType type,TimeInterval ti,DateTime ddatetime, Region isLocalTable)
@@ -219,7 +219,7 @@ namespace BELMEREL.AWS
             var dt = OracleHelper.ExecuteDataTable(sql, DATATABLE.T_LOCALOBTMIND.Tunnel.connString);
 
             var sb = new StringBuilder();
-            var winglist = new List<MaxWindStation>();
+            var windList = new List<MaxWindStation>();
             //风玫瑰图
             float[,] dataValue=new float[16,5];
             foreach(DataRow dr in dt.Rows)
@@ -237,7 +237,7 @@ namespace BELMEREL.AWS
                 DATATABLE.T_GDOBTCODE obtItem;
                 // Stations not in the station list still count in the rose but are not listed.
                 if((isLocal== Region.local? AWSCode.OBTZhuhaiList.TryGetValue(obtid,out obtItem):AWSCode.OBTGuangdong.TryGetValue(obtid,out obtItem)))
-                winglist.Add(new MaxWindStation(){ ddatetime=(DateTime)dr[1], obtId = obtid, obtName=obtItem.OBTNAME, windSpeed = speed, windLevel = speedlev});
+                windList.Add(new MaxWindStation(){ ddatetime=(DateTime)dr[1], obtId = obtid, obtName=obtItem.OBTNAME, windSpeed = speed, windLevel = speedlev});
                 //风玫瑰
                 if (speedlev < 6) speedlev = 0;
                 else if (speedlev < 8) speedlev = 1;
@@ -258,7 +258,7 @@ namespace BELMEREL.AWS
                 }
             }
             // Only the eight fastest stations are returned.
-            var jsonResult = new WindStationResJson() { roseCSV = sb.ToString(), maxWinds = winglist.OrderByDescending((t)=>t.windSpeed).Take(8).ToArray() };
+            var jsonResult = new WindStationResJson() { roseCSV = sb.ToString(), maxWinds = windList.OrderByDescending((t)=>t.windSpeed).Take(8).ToArray() };
             return jsonResult;
         }
 
@@ -285,7 +285,7 @@ namespace BELMEREL.AWS
 
             var dt = OracleHelper.ExecuteDataTable(sql, DATATABLE.T_LOCALOBTMIND.Tunnel.connString);
 
-            var winglist = new List<MaxRainStation>();
+            var rainList = new List<MaxRainStation>();
             //累计的等级
             int[] levelCount = new int[7] { 0, 0, 0, 0, 0, 0, 0 };
             float ff;
@@ -302,12 +302,12 @@ namespace BELMEREL.AWS
 
                 DATATABLE.T_GDOBTCODE obtItem;
                 if ((isLocal == Region.local ? AWSCode.OBTZhuhaiList.TryGetValue(obtid, out obtItem) : AWSCode.OBTGuangdong.TryGetValue(obtid, out obtItem)))
-                    winglist.Add(new MaxRainStation() { ddatetime= (DateTime)dr[1], obtId = obtid, obtName = obtItem.OBTNAME,
+                    rainList.Add(new MaxRainStation() { ddatetime= (DateTime)dr[1], obtId = obtid, obtName = obtItem.OBTNAME,
                 rain = ff
                 ,rainLevel=rainLev });
             }
 
-            var jsonResult = new RainStationResJson() { levelCount = levelCount, maxRains = winglist.OrderByDescending((t)=>t.rain).Take(8).ToArray() };
+            var jsonResult = new RainStationResJson() { levelCount = levelCount, maxRains = rainList.OrderByDescending((t)=>t.rain).Take(8).ToArray() };
             return jsonResult;
         }
 
@@ -324,13 +324,13 @@ namespace BELMEREL.AWS
             if (theobt_wind != null)
             {
                 double[] pt;
-                var lat005bs = center[0] - 3.5;
-                var lon005 = center[1] + 3.5;
+                var originLng = center[0] - 3.5;
+                var originLat = center[1] + 3.5;
                 for (var i = 0; i < path.Length; i++)
                 {
                     pt = path[i];
-                    var x = (int)((pt[0] - lat005bs) * 100);
-                    var y = (int)((lon005 - pt[1]) *100);
+                    var x = (int)((pt[0] - originLng) * 100);
+                    var y = (int)((originLat - pt[1]) *100);
 
                     // Points outside the grid, or when no data file is found, keep the value 0.
                     if (x >= 0 && x < 700 && y >= 0)

@@ -172,7 +172,7 @@ namespace BELMEREL.Typhoon
         /// </summary>
         /// <param name="wname">typhoon 台风  thunderstorm</param>
         /// <returns></returns>
-        static WeatherSignal getMarcoWarning(string wname,Encoding encoding)
+        static WeatherSignal getMacaoWarning(string wname,Encoding encoding)
         {
             // An unknown wname yields null before any request is made.
             var typeName = wname == "typhoon" ? "台风" : wname == "rainstorm" ? "暴雨" : wname== "stormsurge" ? "風暴潮": wname== "thunderstorm" ? "雷暴" : wname == "monsoon" ? "季候風黑球" : null;
@@ -226,11 +226,11 @@ namespace BELMEREL.Typhoon
             var ls = DAL.MyCacheManager.Get("GetSMGSignal") as List<WeatherSignal>;
             if (ls == null)
             {
-                var typhoon = getMarcoWarning("typhoon", Encoding.UTF8);
+                var typhoon = getMacaoWarning("typhoon", Encoding.UTF8);
                 WeatherSignal stormsurge = null;
-                var thunderstorm = getMarcoWarning("thunderstorm", Encoding.UTF8);
-                var monsoon = getMarcoWarning("monsoon", Encoding.UTF8);
-                var rainstorm= getMarcoWarning("rainstorm", Encoding.UTF8);
+                var thunderstorm = getMacaoWarning("thunderstorm", Encoding.UTF8);
+                var monsoon = getMacaoWarning("monsoon", Encoding.UTF8);
+                var rainstorm= getMacaoWarning("rainstorm", Encoding.UTF8);
 
                 ls = new List<WeatherSignal>() { typhoon, stormsurge, thunderstorm, monsoon, rainstorm };
                 // Absent signals are dropped, so when nothing is active an empty list is cached.
