@@ -83,7 +83,7 @@ namespace BELMEREL
                             root_mean_square = new object[] { tc3.Count > 0 ? Math.Sqrt(rms1 / tc3.Count) : MISSVALUE, tc3.Count, tc3.Distinct().Count(), tc4.Count > 0 ? Math.Sqrt(rms2 / tc4.Count) : MISSVALUE, tc4.Count, tc4.Distinct().Count() },
                             trend_consistency = new object[] { n1 > 0 ? (double)tc1.Count / n1 : MISSVALUE, n1, tc1.Distinct().Count(), n2 > 0 ? (double)tc2.Count / n2 : MISSVALUE, n2, tc2.Distinct().Count() },
                             meanAbsoluteDeviationError = new object[] { (int)(e3 / y.Count), y.Count, tcnt },
-                            meanAbsoluteTriangleError = new object[] { (double)e4 / (double)y.Count, y.Count, tcnt },
+                            meanAbsoluteTriangleError = new object[] { (double)e4 / y.Count, y.Count, tcnt },
                             hourRange = range
                         };
                         r.Add(value);
@@ -159,8 +159,7 @@ namespace BELMEREL
                 }
                 MyCacheManager.Add(cachkey, actual, DateTime.Now.AddHours(3));
             }
-            var r1 = actual.Where(t => tcidx != null && tcidx.Length > 0 ? tcidx.Contains(t.TCIDX) : true).ToList();
-            return r1;
+            return actual.Where(t => tcidx != null && tcidx.Length > 0 ? tcidx.Contains(t.TCIDX) : true).ToList();
         }
 
         // 查询台风预报信息

@@ -121,8 +121,7 @@ namespace BELMEREL
         /// <returns></returns>
         public static List<T_OBTCODE_ZH> GetOBTCODE()
         {
-            var cacheObtCode = MyCacheManager.Get("getObtCode");
-            List<T_OBTCODE_ZH> res = cacheObtCode as List<T_OBTCODE_ZH>;
+            List<T_OBTCODE_ZH> res = MyCacheManager.Get("getObtCode") as List<T_OBTCODE_ZH>;
             if (res == null)
             {
                 res = T_OBTCODE_ZH.Tunnel.getList(null, "*", null, null, 0, 0, null, true);
@@ -136,8 +135,7 @@ namespace BELMEREL
         {
             // 获取网站缓存
             string cacheField = "GetAWSField_" + fileds + "_" + issued.Ticks.ToString();
-            var cache = MyCacheManager.Get(cacheField);
-            List<List<object>> res = cache as List<List<object>>;
+            List<List<object>> res = MyCacheManager.Get(cacheField) as List<List<object>>;
             if (res == null)
             {
                 fileds = "obtid," + fileds.Replace(" ", "");
@@ -173,20 +171,16 @@ namespace BELMEREL
 
         public static List<T_OTHEROBTMIND> Get_OTHEROBTMIND(DateTime date1, DateTime? date2, string colList, params string[] OBTID)
         {
-            List<T_OTHEROBTMIND> res = new List<T_OTHEROBTMIND>();
             OracleParameter[] paras;
             string whereClause = getWhere(date1, date2, OBTID, "OBTID", out paras);
-            res = T_OTHEROBTMIND.Tunnel.getList(whereClause.ToString(), colList, paras,null,0,0, GetTableName(date1, Region.guangdong, TimeInterval.MINUTE), true);
-
-            return res;
+            return T_OTHEROBTMIND.Tunnel.getList(whereClause, colList, paras,null,0,0, GetTableName(date1, Region.guangdong, TimeInterval.MINUTE), true);
         }
 
         public static List<T_LOCALOBTMIND> Get_LOCALOBTMIND(DateTime date1, DateTime? date2, string colList, params string[] OBTID)
         {
             OracleParameter[] paras;
             string whereClause = getWhere(date1, date2, OBTID, "OBTID", out paras);
-            var res = T_LOCALOBTMIND.Tunnel.getList(whereClause.ToString(), colList, paras, null, 0, 0, GetTableName(date1, Region.local, TimeInterval.MINUTE), false);
-            return res;
+            return T_LOCALOBTMIND.Tunnel.getList(whereClause, colList, paras, null, 0, 0, GetTableName(date1, Region.local, TimeInterval.MINUTE), false);
         }
 
         public static string GetTableName(DateTime date, Region area, TimeInterval aType)

@@ -183,8 +183,7 @@ namespace BELMEREL
         {
             OracleParameter[] parameters = new OracleParameter[] { new OracleParameter(":TCIDX", tcidx) ,new OracleParameter(":ISSUETYPE", issuer)};
             // INTERVALTIME=0 keeps only observed positions and excludes forecast offsets.
-            var t = T_TYFORECAST.Tunnel.getList("TCIDX=:TCIDX AND INTERVALTIME=0 AND ISSUETYPE=:ISSUETYPE", "*", parameters, "ISSUEDATE");
-            return t;
+            return T_TYFORECAST.Tunnel.getList("TCIDX=:TCIDX AND INTERVALTIME=0 AND ISSUETYPE=:ISSUETYPE", "*", parameters, "ISSUEDATE");
         }
         // 一次性查询多个机构预报路径
         public static SerializableDictionary<string, T_TYFORECAST[]> GetActualRouteByIssuerArray(int tcidx,string[] issuerArray)

@@ -175,9 +175,6 @@ namespace BELMEREL
                 var maxX1 = v1Matrix[1][0];
                 var maxY1 = v1Matrix[1][1];
                 var grid = GetTyphoonGrid(minX1, minY1, maxX1, maxY1);
-                // GetSameLngLat is an instance method, so a separate instance is created to call
-                // it.
-                var pix = new TyphoonBrother();
                 foreach (var kv in TyphoonQuery.GetAllTyphoon(source))
                 {
                     foreach (var b in kv.Value)
@@ -186,7 +183,7 @@ namespace BELMEREL
                             continue;
                         // The grid is built from the target storm only, and every other storm is
                         // measured against that grid.
-                        var samePathVertical = pix.GetSameLngLat(grid, v1, ty[b.TCIDX], maxlnglatGap);
+                        var samePathVertical = GetSameLngLat(grid, v1, ty[b.TCIDX], maxlnglatGap);
                         // A storm counts only when its pair count is strictly greater than
                         // samelnglat.
                         if (samePathVertical.Count > samelnglat)
@@ -204,8 +201,7 @@ namespace BELMEREL
             }
             // sortBy 0 sorts by overlap count and any other value sorts by start time, both
             // descending.
-            var sorted = result.OrderByDescending(r => sortBy == 0 ? r.TAG : (object)r.StartTime).ToArray();
-            return sorted;
+            return result.OrderByDescending(r => sortBy == 0 ? r.TAG : (object)r.StartTime).ToArray();
         }
     }
 }

@@ -241,8 +241,7 @@ namespace BELMEREL
                         cmd_main = new OracleCommand(string.Format(sql, "T_TYFORECAST", " AND INTERVALTIME=0"), conn) { BindByName = true };
                         cmd_main.Parameters.AddRange(prams);
                         cmd_main.Transaction = trans;
-                        int nn= cmd_main.ExecuteNonQuery();
-                        if (nn== 1)
+                        if (cmd_main.ExecuteNonQuery() == 1)
                         {
                             trans.Commit();
                             MyCacheManager.Remove("GetTyphoonRouteInfo_" + tcidx);
@@ -306,8 +305,7 @@ namespace BELMEREL
                         cmd_main = new OracleCommand(string.Format(sql, "T_TYFORECAST", " AND INTERVALTIME=0"), conn) { BindByName = true };
                         cmd_main.Parameters.AddRange(prams);
                         cmd_main.Transaction = trans;
-                        int nn= cmd_main.ExecuteNonQuery();
-                        if (nn== 1)
+                        if (cmd_main.ExecuteNonQuery() == 1)
                         {
                             trans.Commit();
                             MyCacheManager.Remove("GetTyphoonRouteInfo_" + tcidx);

@@ -31,8 +31,7 @@ namespace BELMEREL
                 T_CD_TYPK typk = pk_list.Find(p => p.tykeyid == ty.KEYID);
                 if (typk == null)
                     continue;
-                T_SWCM_TYPHOON_EFFECT effect = getEffectByKeyId(ty, typk);
-                eff_list.Add(effect);
+                eff_list.Add(getEffectByKeyId(ty, typk));
             }
             return eff_list;
         }

@@ -298,8 +298,7 @@ namespace BELMEREL
             {
                  OracleParameter[] op = new OracleParameter[] { new OracleParameter(":tYear", DateTime.Now.Year), new OracleParameter(":ISSUETYPE", issueType) };
                  // Uses the latest year on record other than the current calendar year.
-                 List<T_TYSCORESTAT> lT = T_TYSCORESTAT.Tunnel.getList("YEAR=(select max(year) from t_tyscorestat where year<>:tYear) and ISSUETYPE=:ISSUETYPE", "*", op, "intervaltime");
-                return lT;
+                 return T_TYSCORESTAT.Tunnel.getList("YEAR=(select max(year) from t_tyscorestat where year<>:tYear) and ISSUETYPE=:ISSUETYPE", "*", op, "intervaltime");
             }
             else return null;
         }
@@ -388,7 +387,7 @@ namespace BELMEREL
                     // requested time. Otherwise the result is an empty list.
                     if (Math.Abs((latestDate - issuedate).TotalHours) <= 6)
                     {
-                        if ((DateTime)reader[4] != latestDate)
+                        if (fDate != latestDate)
                             continue;
                         int hour = (Int16)reader[0];
                         double[] lonLat = new double[] { (double)(decimal)reader[1], (double)(decimal)reader[2] };

@@ -39,9 +39,8 @@ namespace BELMEREL.AWS
         }
         public static DateTime GetECforcastMaxDatetime()
         {
-            var obj=OracleHelper.ExecuteScalar("select max(ddatetime) from ALL_GRID_EC_DAY_5KM",DATATABLE.ALL_GRID_EC_DAY_5KM.Tunnel.connString,CommandType.Text);
             // The cast throws if the table is empty, since max() then returns a database null.
-            return (DateTime)obj;
+            return (DateTime)OracleHelper.ExecuteScalar("select max(ddatetime) from ALL_GRID_EC_DAY_5KM",DATATABLE.ALL_GRID_EC_DAY_5KM.Tunnel.connString,CommandType.Text);
         }
         public static List<DATATABLE.ALL_GRID_EC_DAY_5KM> GetGridForecastList(string obtId,DateTime ddatetime)
         {
@@ -51,7 +50,7 @@ namespace BELMEREL.AWS
             // check for it.
             if(obt2Grid.TryGetValue(obtId,out gridId))
             {
-                var list = DATATABLE.ALL_GRID_EC_DAY_5KM.Tunnel.getList("venueid=:gridId and ddatetime=:ddatetime",
+                return DATATABLE.ALL_GRID_EC_DAY_5KM.Tunnel.getList("venueid=:gridId and ddatetime=:ddatetime",
                     dbps:new OracleParameter[]
                     {
                         new OracleParameter("gridId",gridId),
@@ -59,7 +58,6 @@ namespace BELMEREL.AWS
                     },
                     orderby:"FORECASTID"
                     );
-                return list;
             }else
             {
                 return null;

@@ -59,8 +59,8 @@ namespace BELMEREL.AWS
                     windSpeedField = "WD3SMAXWF";
                     windDirectField = "WD3SMAXWD";
                 }
-                sql+=string.Format($" union all (select obtid,{windSpeedField}/10 WINDF,{windDirectField} WINDD " +
-                    $"from {DATATABLE.T_DF_BRIDGE.Tunnel.TableName} where ddatetime=:ddatetime and {windSpeedField} is not null and {windDirectField} is not null)");
+                sql+=$" union all (select obtid,{windSpeedField}/10 WINDF,{windDirectField} WINDD " +
+                    $"from {DATATABLE.T_DF_BRIDGE.Tunnel.TableName} where ddatetime=:ddatetime and {windSpeedField} is not null and {windDirectField} is not null)";
             }
             sql += " order by WINDF desc";
             var windList = new List<AWSWindSpeed>();
@@ -99,8 +99,7 @@ namespace BELMEREL.AWS
                 }
                 sb.AppendLine();
             }
-            var jsonResult = new AWSWindSpeedListAndRose() { windList = windList,roseCsv= sb.ToString() };
-            return JsonConvert.SerializeObject(jsonResult);
+            return JsonConvert.SerializeObject(new AWSWindSpeedListAndRose() { windList = windList,roseCsv= sb.ToString() });
         }
         public static string GetRainSpeed(AWSRainType type,TimeInterval ti,DateTime ddatetime, Region isLocalTable)
         {
@@ -110,7 +109,7 @@ namespace BELMEREL.AWS
             var dbps = new List<OracleParameter>(new OracleParameter[] { new OracleParameter(":ddatetime", OracleDbType.Date, ddatetime, ParameterDirection.Input) });
             // Bridge rows are only added for one-hour rain, the only rain column they supply.
             if (isLocalTable == Region.local&& type == AWSRainType.R01H)
-                sql += string.Format($" union all (select obtid,RAIN/10 RAIN from {DATATABLE.T_DF_BRIDGE.Tunnel.TableName} where ddatetime=:ddatetime and RAIN is not null)");
+                sql += $" union all (select obtid,RAIN/10 RAIN from {DATATABLE.T_DF_BRIDGE.Tunnel.TableName} where ddatetime=:ddatetime and RAIN is not null)";
             sql += " order by RAIN desc";
             var list = new List<AWSCommonField>();
             var dt = OracleHelper.ExecuteDataTable(sql, DATATABLE.T_LOCALOBTMIND.Tunnel.connString,dbps.ToArray());
@@ -130,7 +129,7 @@ namespace BELMEREL.AWS
             var sql = string.Format( "select obtid,{0}/10 T from {1} where ddatetime=:ddatetime and {2} is not null",
                 name,OBTManager.GetTableName(ddatetime,isLocalTable,ti),name,name);
             if (isLocalTable == Region.local&& name=="T")
-                sql += string.Format($" union all (select obtid,T/10 T from {DATATABLE.T_DF_BRIDGE.Tunnel.TableName} where ddatetime=:ddatetime and T is not null)");
+                sql += $" union all (select obtid,T/10 T from {DATATABLE.T_DF_BRIDGE.Tunnel.TableName} where ddatetime=:ddatetime and T is not null)";
 
             sql += " order by T desc";
             var list = new List<AWSCommonField>();
@@ -156,7 +155,7 @@ namespace BELMEREL.AWS
 
             var list = new List<AWSCommonField>();
             if (isLocalTable == Region.local && type == AWSHumidityType.U)
-                sql += string.Format($" union all (select obtid,U/10 U from {DATATABLE.T_DF_BRIDGE.Tunnel.TableName} where ddatetime=:ddatetime and U is not null)");
+                sql += $" union all (select obtid,U/10 U from {DATATABLE.T_DF_BRIDGE.Tunnel.TableName} where ddatetime=:ddatetime and U is not null)";
             sql += " order by U desc";
             var dt = OracleHelper.ExecuteDataTable(sql, DATATABLE.T_LOCALOBTMIND.Tunnel.connString,
                 new OracleParameter(":ddatetime",OracleDbType.Date,ti==TimeInterval.HOUR? new DateTime(ddatetime.Year,ddatetime.Month,ddatetime.Day,ddatetime.Hour,0,0):ddatetime,ParameterDirection.Input)
@@ -258,8 +257,7 @@ namespace BELMEREL.AWS
                 }
             }
             // Only the eight fastest stations are returned.
-            var jsonResult = new WindStationResJson() { roseCSV = sb.ToString(), maxWinds = windList.OrderByDescending((t)=>t.windSpeed).Take(8).ToArray() };
-            return jsonResult;
+            return new WindStationResJson() { roseCSV = sb.ToString(), maxWinds = windList.OrderByDescending((t)=>t.windSpeed).Take(8).ToArray() };
         }
 
         /// <summary>
@@ -307,8 +305,7 @@ namespace BELMEREL.AWS
                 ,rainLevel=rainLev });
             }
 
-            var jsonResult = new RainStationResJson() { levelCount = levelCount, maxRains = rainList.OrderByDescending((t)=>t.rain).Take(8).ToArray() };
-            return jsonResult;
+            return new RainStationResJson() { levelCount = levelCount, maxRains = rainList.OrderByDescending((t)=>t.rain).Take(8).ToArray() };
         }
 
         /// <summary>
@@ -319,8 +316,7 @@ namespace BELMEREL.AWS
         public static float[] CalculateOBTWind(string obtId,string tcLevel,double[] center, double[][] path)
         {
             var values = new float[path.Length];
-            var b = new OBT_Analysis_Data();
-            var theobt_wind = b.ReadBytesFromDataFile(obtId,tcLevel);
+            var theobt_wind = new OBT_Analysis_Data().ReadBytesFromDataFile(obtId,tcLevel);
             if (theobt_wind != null)
             {
                 double[] pt;

@@ -280,7 +280,6 @@ namespace BELMEREL.Typhoon
             {
                 ls = new List<T_FOREWARNSIGNAL>();
 
-                var wc = new System.Net.WebClient() { Encoding = Encoding.ASCII };
                 // The raw text is cached for 3 minutes and the parsed list for 10.
                 var msg = GetDalsarexProduct(url, 3);
 
