@@ -32,7 +32,7 @@ namespace BELMEREL
 
             // Entries follow the order in which placeholders appear in the SQL, one per
             // occurrence. That is why :endTime is supplied twice and :tcidx comes last.
-            var Parameter = new List<OracleParameter>(issuerParameters) {
+            var parameters = new List<OracleParameter>(issuerParameters) {
                    new OracleParameter(":starTime", OracleDbType.Date, starTime, ParameterDirection.Input) ,
                     new OracleParameter(":endTime", OracleDbType.Date, endTime, ParameterDirection.Input) ,
                     new OracleParameter(":endTime", OracleDbType.Date, endTime, ParameterDirection.Input) };
@@ -40,17 +40,17 @@ namespace BELMEREL
                        " where INTERVALTIME>0 and ISSUETYPE IN(" + issuesStr + ") and ISSUEDATE>=:starTime AND ISSUEDATE<:endTime " +
                        " AND :endTime-ISSUEDATE<=1.5 ";
             sql += " AND  TCIDX=:tcidx ";
-            Parameter.Add(new OracleParameter(":tcidx", tcidx));
+            parameters.Add(new OracleParameter(":tcidx", tcidx));
             sql += " order by FORECASTDATE";
             Dictionary<string, Dictionary<string, List<OFFSETAnalysis>>> dic = new Dictionary<string, Dictionary<string, List<OFFSETAnalysis>>>();
 
-            using (OracleDataReader reader = OracleHelper.ExecuteReader(sql, T_TYFORECAST.Tunnel.connString, Parameter.ToArray()))
+            using (OracleDataReader reader = OracleHelper.ExecuteReader(sql, T_TYFORECAST.Tunnel.connString, parameters.ToArray()))
             {
                 while (reader.Read())
                 {
-                    DateTime timkey = (DateTime)reader["ISSUEDATE"];
+                    DateTime issueDate = (DateTime)reader["ISSUEDATE"];
                     // Minute precision. Two issues in the same minute share one list.
-                    string fcKey = timkey.ToString("yyyy/MM/dd HH:mm");
+                    string fcKey = issueDate.ToString("yyyy/MM/dd HH:mm");
                     string type = reader["ISSUETYPE"].ToString();
                     if (!dic.ContainsKey(type)) dic[type] = new Dictionary<string, List<OFFSETAnalysis>>();
                     if (!dic[type].ContainsKey(fcKey)) dic[type][fcKey] = new List<OFFSETAnalysis>();
@@ -58,7 +58,7 @@ namespace BELMEREL
                     {
                         TCNO = reader["TCNO"].ToString(),
                         TCIDX = tcidx,
-                        ISSUEDATE = timkey,
+                        ISSUEDATE = issueDate,
                         FORECASTDATE = Convert.ToDateTime(reader["FORECASTDATE"]),
                         LONGITUDE_FOR = Convert.ToDouble(reader["LONGITUDE"]),
                         LATITUDE_FOR = Convert.ToDouble(reader["LATITUDE"])

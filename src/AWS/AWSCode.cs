@@ -34,7 +34,7 @@ namespace BELMEREL.AWS
                         // until the process restarts.
                         List<T_GDOBTCODE> Ts = T_GDOBTCODE.Tunnel.getList("LONGITUDE>0 AND OBTSTS=1 AND PROVICE IN('广东','香港','澳门')", "*", null, null, 0, 0, null, true);
                         //换算站点坐标
-                        Dictionary<string, T_OBTCODE> al;
+                        Dictionary<string, T_OBTCODE> obtCodes;
                         foreach (T_GDOBTCODE p in Ts)
                         {
                             // These two stations get fixed coordinates before the conversion
@@ -81,13 +81,13 @@ namespace BELMEREL.AWS
 
                         // Heights are filled in from T_OBTCODE only where HEIGHT and FIXHEIGHT add
                         // up to zero and the id exists there.
-                        al = T_OBTCODE.Tunnel.getList(null, "*").ToDictionary(o => o.OBTID);
+                        obtCodes = T_OBTCODE.Tunnel.getList(null, "*").ToDictionary(o => o.OBTID);
                         foreach (var g in _GDOBTCodeList)
                         {
-                            if (g.Value.FIXHEIGHT + g.Value.HEIGHT == 0 && al.ContainsKey(g.Key))
+                            if (g.Value.FIXHEIGHT + g.Value.HEIGHT == 0 && obtCodes.ContainsKey(g.Key))
                             {
-                                g.Value.FIXHEIGHT = al[g.Key].FIXHEIGHT;
-                                g.Value.HEIGHT = al[g.Key].HEIGHT;
+                                g.Value.FIXHEIGHT = obtCodes[g.Key].FIXHEIGHT;
+                                g.Value.HEIGHT = obtCodes[g.Key].HEIGHT;
                             }
                             // Each height falls back to the other when zero, e.g. HEIGHT 0 and
                             // FIXHEIGHT 12.5 give 12.5 for both. Values of 9999 or more are then
@@ -124,11 +124,11 @@ namespace BELMEREL.AWS
                 {
                     if (_OBTZhuhai == null)
                     {
-                        var ztob = T_OBTCODE_ZH.Tunnel.getList(null, "*");
+                        var zhCodes = T_OBTCODE_ZH.Tunnel.getList(null, "*");
 
                         _OBTZhuhai = new Dictionary<string, T_GDOBTCODE>();
 
-                        foreach (T_OBTCODE_ZH o in ztob)
+                        foreach (T_OBTCODE_ZH o in zhCodes)
                         {
                             T_GDOBTCODE t = new T_GDOBTCODE
                             {
